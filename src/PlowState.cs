@@ -1,0 +1,7 @@
+/// <summary>
+/// The two positions the plow moves between.
+/// </summary>
+public enum PlowState {
+	Back,
+	Forward
+}
