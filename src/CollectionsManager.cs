@@ -764,7 +764,7 @@ public class CollectionsManager : MonoBehaviour
 		}
 	}
     
-    public GameObject Spawn_Random_Trinket(bool giant_coin_bonus, bool increment_prize_counter)
+    public GameObject Spawn_Random_Trinket(bool giant_coin_bonus, bool increment_prize_counter = false)
 	{
 		bool is_puzzle_piece = false;
 		

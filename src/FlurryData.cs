@@ -27,6 +27,17 @@ public class FlurryData : MonoBehaviour
 	
 	static FlurryData s_instance = null;
 	
+	// Event and parameter names of the button press events; other scripts spell the same names out.
+	public const string SHOP_BUTTON_PRESSED_EVENT = "ShopButtonPressedEvent";
+	public const string MENU_BUTTON_BUTTON_PRESSED_EVENT = "MenuButtonPressedEvent";
+	public const string FREE_COINS_BUTTON_PRESSED_EVENT = "FreeCoinsButtonPressedEvent";
+	public const string PUZZLE_SCREEN_BUTTON_PRESSED_EVENT = "PuzzleScreenButtonPressedEvent";
+	public const string TOTAL_TIMES_PRESSED = "TotalTimesPressed";
+	public const string LEVEL_WHEN_PRESSED = "LevelWhenPressed";
+	public const string PRESSED_WITHIN_FIRST_10_MINUTES = "PressedWithinFirst10Minutes";
+	public const string TRUE = "True";
+	public const string FALSE = "False";
+	
 	[Serializable]
 	public class FlurryEvent {
 		public string Name;
@@ -159,7 +170,7 @@ public class FlurryData : MonoBehaviour
 		log_event(event_name);
     }
 	
-	public static void send_flurry_event(string[] event_data){
+	public static void send_flurry_event(params string[] event_data){
 		
 		if(m_initialized == false){
 			init();

@@ -11,6 +11,11 @@ public class Pan_Carnie : MonoBehaviour
 	
 	private int m_gutter_count = 0;
 	
+	public void Awake ()
+	{
+		State.pan_carnie_script = this;
+	}
+	
 	public void OnTriggerEnter (Collider other_collider) 
 	{
 		GameObject game_object = other_collider.gameObject;

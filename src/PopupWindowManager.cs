@@ -49,7 +49,7 @@ public class PopupWindowManager : MonoBehaviour
 		show_popup_window(popup_prefab, null);
 	}
 
-    public void show_popup_window(GameObject popup_prefab, PopupWindowParam[] parameters)
+    public void show_popup_window(GameObject popup_prefab, params PopupWindowParam[] parameters)
 	{
 		if (m_dismissing_all_popups)
 		{

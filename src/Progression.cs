@@ -277,7 +277,7 @@ public class Progression : MonoBehaviour
 	//################################################
 	//######## Level Up Section ######################
 	//################################################
-	public void Add_XP(int XP, bool useXPCap)
+	public void Add_XP(int XP, bool useXPCap = true)
 	{
 		// With the cap on, levels 1 to 3 earn 1 XP per gain and levels 4 to 14 earn 1 to 4.
 		if (useXPCap) {

@@ -1011,6 +1011,7 @@ public class PuzzleManager : MonoBehaviour
 		if( sound_to_play != string.Empty )
 		{
 			State.sound_script.play_character_sfx( sound_to_play );
+			State.sound_script.play_menu_sfx( sound_to_play );
 		}
 		
 		// wait before showing popup.

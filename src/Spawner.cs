@@ -1655,7 +1655,7 @@ public class Spawner : MonoBehaviour
 	}
 	
 	// Convert a random coin to a specific special
-	public void convert_random_coin_to_specific_special(Coin.Type coin_type, bool play_SFX)
+	public void convert_random_coin_to_specific_special(Coin.Type coin_type, bool play_SFX = true)
 	{
 		GameObject coin_to_convert = get_random_coin_to_convert();
 

@@ -97,7 +97,7 @@ public class TutorialPopup : MonoBehaviour {
 	/// c selects the tip. For c == -1, n adjusts a drop counter: 4 adds one, 3 subtracts one, and 1
 	/// marks the tip as seen.
 	/// </summary>
-	public bool Check_Tutorial(int c, int n)
+	public bool Check_Tutorial(int c, int n = 0)
 	{
 		#region CHECK_TUTORIAL
 		switch (c)

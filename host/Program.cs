@@ -1,0 +1,15 @@
+// The start: does the engine's part for the game's scripts. Builds the Main scene, runs its frames and
+// reads one command a line from standard input (see README.md) until the input ends or the game quits.
+using System;
+using UnityEngine;
+
+public static class Program
+{
+	public static int Main(string[] args)
+	{
+		string prefs_path = args.Length > 0 ? args[0] : (Environment.GetEnvironmentVariable("GAME_PREFS") ?? "game.prefs");
+		MainScene.load(prefs_path);
+		Commands.run(Console.In);
+		return 0;
+	}
+}

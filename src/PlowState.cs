@@ -1,7 +1,0 @@
-/// <summary>
-/// The two positions the plow moves between.
-/// </summary>
-public enum PlowState {
-	Back,
-	Forward
-}

@@ -1,0 +1,31 @@
+// Stand-in for the Unity engine's AudioClip, AudioSource and AudioListener (the engine is not available
+// here): there is no audio, so sources hold their settings and never play.
+using System;
+
+namespace UnityEngine
+{
+	public class AudioClip : Object
+	{
+		public float length { get { return 0f; } }
+	}
+
+	public class AudioSource : Behaviour
+	{
+		public AudioClip clip { get; set; }
+		public float volume { get; set; } = 1f;
+		public bool loop { get; set; }
+		public bool isPlaying { get { return false; } }
+
+		public void Play() { }
+		public void PlayOneShot(AudioClip clip) { }
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void Stop() { }
+		public void Pause() { }
+	}
+
+	public sealed class AudioListener : Behaviour
+	{
+		public static float volume { get; set; } = 1f;
+		public static bool pause { get; set; }
+	}
+}
