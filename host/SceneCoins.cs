@@ -1,0 +1,56 @@
+// The Main scene's board: the coin prefabs of each Coin.Type, the places coins are dropped from and the
+// points they are spawned at, inside the board's bounds (State.in_bounds_*).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static partial class MainScene
+{
+	static void coins()
+	{
+		var spawner = get<Spawner>();
+		var game = get<sGame>();
+		var plow = get<Plow>().gameObject;
+		plow.transform.position = new Vector3(0f, 0.2f, 1f);
+
+		var gold = coin("Gold_Coin", Coin.Type.Gold);
+		set(spawner, "PREFAB_GOLD_COIN", gold);
+		set(spawner, "PREFAB_GOLD_COIN_W_BOX", gold);
+		set(spawner, "PREFAB_SPARKLING_GOLD_COIN_W_BOX", gold);
+		var special = new GameObject[Enum.GetValues(typeof(Coin.Type)).Length];
+		foreach (Coin.Type type in Enum.GetValues(typeof(Coin.Type)))
+			special[Coin.type_to_index(type)] = type == Coin.Type.Gold ? gold : coin(type + "_Coin", type);
+		spawner.PREFAB_SPECIAL_COINS = special;
+		set(spawner, "SPECIAL_COIN_SCALE_MODIFIER", new PlatformFloat { m_default = 1f });
+		set(spawner, "TRANS_COIN_SPAWN", point("Coin_Spawn", new Vector3(-0.83f, 0.17f, -1.5f)));
+		set(spawner, "TRANS_GIANT_COIN_SPAWN", point("Giant_Coin_Spawn", new Vector3(0f, 1f, 1f)));
+		set(game, "m_prefab_gold_coin", gold);
+		set(game, "m_prefab_gold_coin_w_box", gold);
+		set(game, "m_prefab_gift_coin", special[Coin.type_to_index(Coin.Type.Orange)]);
+
+		// A tap on the board, on the floor button or on the plow drops a coin.
+		game.OBJ_PLOW = plow;
+		game.OBJ_FLOOR_BUTTON = placeholder("Floor_Button", null);
+		game.OBJ_FLOOR_BUTTON.transform.position = new Vector3(0f, 0.1f, 0.5f);
+		var board = placeholder("Drop_Zone", null);
+		board.transform.position = new Vector3(0f, 0.5f, 1.2f);
+		game.COIN_DROP_LOCATION_OBJECTS = new[] { board, game.OBJ_FLOOR_BUTTON, plow };
+	}
+
+	static GameObject coin(string name, Coin.Type type)
+	{
+		var go = prefab(placeholder(name, null));
+		var script = go.AddComponent<Coin>();
+		set(script, "m_coin_type", type);
+		set(script, "m_shake_points", new PlatformInt { m_default = 1 });
+		set(script, "m_collider", go.AddComponent<BoxCollider>());
+		return go;
+	}
+
+	static Transform point(string name, Vector3 position)
+	{
+		var t = new GameObject(name).transform;
+		t.position = position;
+		return t;
+	}
+}

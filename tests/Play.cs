@@ -1,0 +1,47 @@
+// Runs the game as host/ does: the Main scene through host/'s own code, commands through its command reader.
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Play
+{
+	public static StringWriter log;
+
+	/// <summary>A first run (no saved prefs) unless prefs_path names a file that a run saved.</summary>
+	public static string start(string prefs_path = null)
+	{
+		log = new StringWriter();
+		Engine.log = log;
+		prefs_path = prefs_path ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".prefs");
+		MainScene.load(prefs_path);
+		run("frames 2");
+		return prefs_path;
+	}
+
+	/// <summary>A prefs file holding these ints, as a run would have saved them (for example an A/B case).</summary>
+	public static string prefs(params (string key, int value)[] ints)
+	{
+		string path = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".prefs");
+		Engine.reset(path);
+		foreach (var (key, value) in ints) PlayerPrefs.SetInt(key, value);
+		PlayerPrefs.Save();
+		return path;
+	}
+
+	public static void run(params string[] lines)
+	{
+		foreach (var line in lines) Commands.run_line(line);
+	}
+
+	/// <summary>What the screen shows, as the `show` command prints it.</summary>
+	public static string screen() { return Commands.show(); }
+
+	/// <summary>The exceptions that the game's scripts threw since the start.</summary>
+	public static void no_exceptions()
+	{
+		Assert.True(Engine.exceptions == 0, string.Join("\n", Engine.errors));
+	}
+}
