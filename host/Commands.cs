@@ -24,7 +24,7 @@ public static class Commands
 		switch (words[0])
 		{
 			case "frames": frames(int.Parse(words[1])); break;
-			case "wait": frames((int)Math.Ceiling(float.Parse(words[1], CultureInfo.InvariantCulture) / (Engine.frame_seconds * Math.Max(Time.timeScale, 0.0001f)))); break;
+			case "wait": frames((int)Math.Ceiling(float.Parse(words[1], CultureInfo.InvariantCulture) / (Engine.frame_seconds * (Time.timeScale > 0f ? Time.timeScale : 1f)))); break;
 			case "tap":
 				var target = find(words[1]);
 				Engine.touch(target, TouchPhase.Began); frames(1);
