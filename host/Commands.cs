@@ -35,7 +35,7 @@ public static class Commands
 			case "enter": Engine.trigger_enter(find(words[1]), find(words[2])); frames(1); break;
 			case "collide": Engine.collide(find(words[1]), find(words[2])); frames(1); break;
 			case "click":
-				var button = find(words[1]);
+				var button = find(string.Join(" ", words, 1, words.Length - 1));
 				button.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
 				button.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 				button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
@@ -71,7 +71,7 @@ public static class Commands
 	/// <summary>What the screen shows: each active object that displays text, with its text.</summary>
 	public static string show()
 	{
-		var text = new StringBuilder("--- screen: " + State.menus_script.get_screen() + "\n");
+		var text = new StringBuilder("--- screen: " + (State.menus_script ? State.menus_script.get_screen().ToString() : Application.loadedLevelName) + "\n");
 		foreach (var go in Engine.all_objects())
 		{
 			if (!go.activeInHierarchy) continue;

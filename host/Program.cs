@@ -8,6 +8,7 @@ public static class Program
 	public static int Main(string[] args)
 	{
 		string prefs_path = args.Length > 0 ? args[0] : (Environment.GetEnvironmentVariable("GAME_PREFS") ?? "game.prefs");
+		Engine.development_build = Environment.GetEnvironmentVariable("GAME_DEVELOPMENT_BUILD") == "1";
 		MainScene.load(prefs_path);
 		Commands.run(Console.In);
 		return 0;

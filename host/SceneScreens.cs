@@ -1,4 +1,4 @@
-// The Main scene's screens, buttons, popups and menus.
+// The Main scene's screens, buttons, popups and menus, and the two small scenes before it (PreLoading, Loading).
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -7,5 +7,57 @@ public static partial class MainScene
 {
 	static void screens()
 	{
+		// The volume slider's stops, one a tenth, left to right.
+		var options = get<Options>();
+		options.A_VOLUME_COLLISION_OBJECTS = new GameObject[STEPS];
+		for (int i = 0; i < STEPS; i++)
+		{
+			var stop = placeholder("volume_" + i, options.transform);
+			stop.tag = "volume";
+			stop.transform.position = new Vector3(i * 0.02f, 0f, 0f);
+			options.A_VOLUME_COLLISION_OBJECTS[i] = stop;
+		}
+
+		// The shop screen is the object that carries it: show_screen activates it, Update hides it off screen.
+		var dozer_dollars = get<DozerDollarScreen>();
+		set(dozer_dollars, "m_screen", dozer_dollars.gameObject);
+
+		set(get<Menus>(), "m_puzzle_screen_locked_popup_window", popup<PopupWindowWithDismissButton>("PuzzleScreenLockedPopup", "m_dismiss_window_collider"));
+		var sale = popup<PopupWindowIAPSale>("IAPSalePopup", "m_yes_button_collider", "m_no_button_collider");
+		set(get<Menus>(), "m_iap_sale_popup_window", sale);
+		set(get<InAppPurchasing>(), "m_iap_sale_popup_window", sale);
+		set(get<sGame>(), "m_out_of_coins_dialog", popup<PopupWindowOutOfCoins>("OutOfCoinsPopup", "m_close_button", "m_free_button", "m_buy_button"));
+		buy_dozer_dollars_popup = popup<PopupWindowBuyDozerDollars>("BuyDozerDollarsPopup", "m_yes_button_collider", "m_no_button_collider");
+
+		// The debug menu: a popup list whose selections come back to it.
+		var debug = new GameObject("DebugMenu");
+		var list = debug.AddComponent<UIMultiPopupList>();
+		list.eventReceiver = debug;
+		set(debug.AddComponent<DebugMenu>(), "m_popup_list", list);
+	}
+
+	/// <summary>The popup that asks to buy dozer dollars (the puzzles' insufficient-dozer-dollars popup).</summary>
+	public static GameObject buy_dozer_dollars_popup;
+
+	/// <summary>A popup template: the window script, its text, its transition and its buttons, named after their fields.</summary>
+	static GameObject popup<T>(string name, params string[] buttons) where T : PopupWindowBase
+	{
+		var go = new GameObject(name);
+		var window = go.AddComponent<T>();
+		set(window, "m_display_text_textmesh", placeholder(name + "_text", go.transform).AddComponent<TextMesh>());
+		set(window, "m_transition_animation", go.AddComponent<TransitionAnimation>());
+		foreach (var button in buttons) set(window, button, placeholder(button, go.transform));
+		return prefab(go);
+	}
+
+	/// <summary>Levels 0 and 1: PreLoading, which loads the level it names, and Loading, which shows
+	/// "Loading..." and loads Main.</summary>
+	static void loading_scene(int level)
+	{
+		Engine.reset(Engine.prefs_path);
+		Engine.begin_load();
+		if (level == 0) set(new GameObject("PreLoading").AddComponent<PreLoading>(), "m_load_level_name", "Loading");
+		else set(new GameObject("Loading").AddComponent<Loading>(), "m_loading_text", placeholder("m_loading_text", null).AddComponent<TextMesh>());
+		Engine.end_load();
 	}
 }

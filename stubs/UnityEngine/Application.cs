@@ -34,9 +34,9 @@ namespace UnityEngine
 				Debug.Log("LoadLevel: " + (string.IsNullOrEmpty(name) ? index.ToString() : name));
 				return;
 			}
+			Engine.load_level(index);
 			loadedLevel = index;
 			loadedLevelName = name;
-			Engine.load_level(index);
 		}
 	}
 

@@ -1,12 +1,12 @@
 // Stand-in for the Unity engine's Debug (the engine is not available here): each call writes one line to
-// Engine.log; warnings and errors carry a prefix. This is a release build, so isDebugBuild is false.
+// Engine.log; warnings and errors carry a prefix. isDebugBuild is Engine.development_build (the host's setting).
 using System;
 
 namespace UnityEngine
 {
 	public static class Debug
 	{
-		public static bool isDebugBuild { get { return false; } }
+		public static bool isDebugBuild { get { return Engine.development_build; } }
 
 		public static void Log(object message) { write("", message); }
 		public static void Log(object message, Object context) { write("", message); }

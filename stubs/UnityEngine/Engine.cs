@@ -21,6 +21,8 @@ namespace UnityEngine
 		public static Action<int> load_level;
 		/// <summary>The levels in build order, so that Application.LoadLevel(name) finds the index it passes to load_level.</summary>
 		public static string[] levels = new string[0];
+		/// <summary>A development build (Debug.isDebugBuild); a release build unless the host sets it.</summary>
+		public static bool development_build;
 		internal static bool loading;
 
 		/// <summary>Unity's domain reload and an empty scene: all objects gone, engine state back to its start,
