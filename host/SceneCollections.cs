@@ -1,4 +1,5 @@
-// The Main scene's prize collections: the 11 collections of 4 prizes, their prefabs and texts.
+// The Main scene's prize collections: the 11 collections of 4 prizes, their prefabs and texts, the Prize
+// screen's lock icons, badges, buttons and info texts, and the tier upgrade popup.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -22,11 +23,18 @@ public static partial class MainScene
 			collection.COLLECTION_TYPE = COLLECTION_TYPES[i];
 			collection.m_bonus_message = COLLECTION_TYPES[i] + " bonus";
 			collection.m_bonus_message_other = COLLECTION_TYPES[i] + " bonus";
+			// The lock icon shows the tier; a tap on it shows the bonus. The badge marks a tier that dozer dollars can raise.
+			collection.OBJ_LOCK = placeholder(COLLECTION_TYPES[i] + "_Lock", manager.transform);
+			collection.OBJ_LOCK.tag = "Lock_Icon";
+			collection.m_dozer_dollars_badge = placeholder(COLLECTION_TYPES[i] + "_Badge", go.transform);
 			collection.A_COLLECTABLES_TEXT = new TextMesh[4];
 			collection.A_TRINKET_PREFABS = new GameObject[4];
 			for (int m = 0; m < 4; m++)
 			{
-				collection.A_COLLECTABLES_TEXT[m] = placeholder(COLLECTION_TYPES[i] + "_count_" + m, go.transform).AddComponent<TextMesh>();
+				// A prize in the Prize screen's list: its count, tapped to show the prize for sale.
+				var entry = placeholder(COLLECTION_TYPES[i] + "_count_" + m, go.transform);
+				entry.tag = "Trinket";
+				collection.A_COLLECTABLES_TEXT[m] = entry.AddComponent<TextMesh>();
 				var prize = prefab(placeholder(COLLECTION_TYPES[i] + "_" + m, null));
 				prize.tag = "Trinket";
 				prize.AddComponent<Rigidbody>();
@@ -36,5 +44,22 @@ public static partial class MainScene
 			scripts[i] = collection;
 		}
 		manager.A_COLLECTION_SCRIPTS = scripts;
+		manager.TRANS_TRINKET_SPAWN = point("Trinket_Spawn", new Vector3(0f, 0.5f, 1f));
+		manager.PREFAB_FX_NEW_TRINKET_SPARKLE = prefab(placeholder("FX_New_Trinket_Sparkle", null));
+		manager.PREFAB_FX_NEW_TRINKET_SPARKLE.AddComponent<ParticleEmitter>();
+
+		// The tier upgrade popup (yes spends the dozer dollars), and the buy-dozer-dollars popup it shows when they are too few.
+		var upgrade = popup<PopupWindowPrizeTierUpgrade>("Tier_Upgrade");
+		set(upgrade.GetComponent<PopupWindowPrizeTierUpgrade>(), "m_popup_window_insufficient_dd", popup<PopupWindowBuyDozerDollars>("Buy_Dozer_Dollars"));
+		set(manager, "m_popup_window_prize_tier_upgrade", upgrade);
+	}
+
+	static GameObject popup<T>(string name) where T : PopupWindowYesNoQuestionBase
+	{
+		var go = prefab(placeholder(name + "_Popup", null));
+		var script = go.AddComponent<T>();
+		set(script, "m_yes_button_collider", placeholder(name + "_Yes", go.transform));
+		set(script, "m_no_button_collider", placeholder(name + "_No", go.transform));
+		return go;
 	}
 }
