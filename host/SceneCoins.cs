@@ -13,10 +13,13 @@ public static partial class MainScene
 		var plow = get<Plow>().gameObject;
 		plow.transform.position = new Vector3(0f, 0.2f, 1f);
 
-		var gold = coin("Gold_Coin", Coin.Type.Gold);
+		// The plain gold coin has a round collider, the boxed ones a box collider: Spawner keeps them in two
+		// lists and remove_coin tells them apart by the BoxCollider.
+		var gold = coin("Gold_Coin", Coin.Type.Gold, false);
+		var gold_w_box = coin("Gold_Coin_W_Box", Coin.Type.Gold);
 		set(spawner, "PREFAB_GOLD_COIN", gold);
-		set(spawner, "PREFAB_GOLD_COIN_W_BOX", gold);
-		set(spawner, "PREFAB_SPARKLING_GOLD_COIN_W_BOX", gold);
+		set(spawner, "PREFAB_GOLD_COIN_W_BOX", gold_w_box);
+		set(spawner, "PREFAB_SPARKLING_GOLD_COIN_W_BOX", coin("Sparkling_Gold_Coin_W_Box", Coin.Type.Gold));
 		var special = new GameObject[Enum.GetValues(typeof(Coin.Type)).Length];
 		foreach (Coin.Type type in Enum.GetValues(typeof(Coin.Type)))
 			special[Coin.type_to_index(type)] = type == Coin.Type.Gold ? gold : coin(type + "_Coin", type);
@@ -25,7 +28,7 @@ public static partial class MainScene
 		set(spawner, "TRANS_COIN_SPAWN", point("Coin_Spawn", new Vector3(-0.83f, 0.17f, -1.5f)));
 		set(spawner, "TRANS_GIANT_COIN_SPAWN", point("Giant_Coin_Spawn", new Vector3(0f, 1f, 1f)));
 		set(game, "m_prefab_gold_coin", gold);
-		set(game, "m_prefab_gold_coin_w_box", gold);
+		set(game, "m_prefab_gold_coin_w_box", gold_w_box);
 		set(game, "m_prefab_gift_coin", special[Coin.type_to_index(Coin.Type.Orange)]);
 
 		// A tap on the board, on the floor button or on the plow drops a coin.
@@ -35,15 +38,24 @@ public static partial class MainScene
 		var board = placeholder("Drop_Zone", null);
 		board.transform.position = new Vector3(0f, 0.5f, 1.2f);
 		game.COIN_DROP_LOCATION_OBJECTS = new[] { board, game.OBJ_FLOOR_BUTTON, plow };
+
+		// The gutter messages are hidden until a coin or prize falls off a side.
+		var carnie = get<Pan_Carnie>();
+		foreach (var field in new[] { "OBJ_GUTTER_COIN_MESSAGE", "OBJ_GUTTER_PRIZE_MESSAGE" })
+		{
+			var message = placeholder(field, carnie.transform);
+			message.SetActive(false);
+			set(carnie, field, message);
+		}
 	}
 
-	static GameObject coin(string name, Coin.Type type)
+	static GameObject coin(string name, Coin.Type type, bool boxed = true)
 	{
 		var go = prefab(placeholder(name, null));
 		var script = go.AddComponent<Coin>();
 		set(script, "m_coin_type", type);
 		set(script, "m_shake_points", new PlatformInt { m_default = 1 });
-		set(script, "m_collider", go.AddComponent<BoxCollider>());
+		set(script, "m_collider", boxed ? go.AddComponent<BoxCollider>() : go.AddComponent<Collider>());
 		return go;
 	}
 
