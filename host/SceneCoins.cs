@@ -39,6 +39,12 @@ public static partial class MainScene
 		board.transform.position = new Vector3(0f, 0.5f, 1.2f);
 		game.COIN_DROP_LOCATION_OBJECTS = new[] { board, game.OBJ_FLOOR_BUTTON, plow };
 
+		// Where dropped coins land, and the side walls that a teal coin raises.
+		placeholder("Coin_Landing", null).AddComponent<CoinLandingTrigger>();
+		var walls = get<CoinWall>();
+		set(walls, "m_active_position_z", new PlatformFloat { m_default = 0f });
+		set(walls, "m_inactive_position_z", new PlatformFloat { m_default = 0.5f });
+
 		// The gutter messages are hidden until a coin or prize falls off a side.
 		var carnie = get<Pan_Carnie>();
 		foreach (var field in new[] { "OBJ_GUTTER_COIN_MESSAGE", "OBJ_GUTTER_PRIZE_MESSAGE" })

@@ -22,6 +22,8 @@ public class PlayTests
 	static List<GameObject> list(string field) { return (List<GameObject>)MainScene.value(State.spawner_script, field); }
 	static GameObject last_gold() { return list("m_gold_coins_in_game").Concat(list("m_gold_coins_using_box_in_game")).Last(); }
 	static GameObject special(Coin.Type type) { return State.spawner_script.get_special_coins_in_game().First(c => c.GetComponent<Coin>().CoinType == type); }
+	/// <summary>A gold coin turned into a special coin of this type, as a chain bonus does.</summary>
+	static GameObject convert(Coin.Type type) { State.spawner_script.convert_coin_to_special(last_gold(), type, false); return State.spawner_script.get_special_coins_in_game().Last(); }
 	static void enter(string trigger, GameObject coin) { Engine.trigger_enter(Commands.find(trigger), coin); Play.run("frames 1"); }
 	static T field<T>(object o, string name) { return (T)MainScene.value(o, name); }
 	static bool shown(object o, string name) { return field<GameObject>(o, name).activeInHierarchy; }
@@ -108,6 +110,81 @@ public class PlayTests
 		int saved = 0;
 		foreach (var c in State.spawner_script.get_special_coins_in_game().ToArray()) { int before = State.player_coins; enter("Pan_Carnie", c); if (State.player_coins > before) saved++; }
 		Assert.True(saved > 0);
+		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void a_chain_of_coins_adds_its_bonus_after_the_gap_and_enough_points_spawn_a_special_coin()
+	{
+		begin(("got_triple-coin_once", 1), ("special_drop_counter", 0));
+		for (int i = 0; i < 3; i++) enter("Pan_Player", last_gold());
+		Assert.Equal(3, field<int>(State.pan_player_script, "m_coin_bonus_count"));
+		Play.run("wait 1.1");
+		Assert.Equal(36, field<int>(State.pan_player_script, "m_bonus_count"));
+		// A new player needs 40 points: the next single coin passes it; the counter's coin slot turns a coin special.
+		int specials = State.spawner_script.get_special_coins_in_game().Count;
+		enter("Pan_Player", last_gold());
+		Play.run("wait 1.1");
+		Assert.Equal(0, field<int>(State.pan_player_script, "m_bonus_count"));
+		Assert.Equal(specials + 1, State.spawner_script.get_special_coins_in_game().Count);
+		Assert.Equal(1, PlayerPrefs.GetInt("special_drop_counter"));
+		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void the_third_bonus_slot_spawns_a_prize_and_a_chain_of_four_a_silver_coin()
+	{
+		begin(("got_triple-coin_once", 1));
+		int specials = State.spawner_script.get_special_coins_in_game().Count, prizes = State.collections_manager_script.a_obj_trinkets_in_play_area.Count;
+		for (int i = 0; i < 4; i++) enter("Pan_Player", last_gold());
+		Play.run("wait 1.1");
+		Assert.Equal(specials + 1, State.spawner_script.get_special_coins_in_game().Count);
+		Assert.Equal(prizes + 1, State.collections_manager_script.a_obj_trinkets_in_play_area.Count);
+		Assert.Equal(0, PlayerPrefs.GetInt("special_drop_counter"));
+		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void a_blue_coin_brings_a_shower_and_a_red_one_a_giant_coin_whose_landing_shakes_the_board()
+	{
+		begin();
+		int gold = State.spawner_script.get_total_coins() - State.spawner_script.get_special_coins_in_game().Count;
+		enter("Pan_Player", special(Coin.Type.Blue));
+		Play.run("wait 1.5");
+		Assert.Equal(gold + 8, State.spawner_script.get_total_coins() - State.spawner_script.get_special_coins_in_game().Count);
+		Assert.Contains("TRANS_BLUE_COIN_MESSAGE", State.pan_player_script.GetType().GetField("m_special_recieved_message_trans", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(State.pan_player_script).ToString());
+
+		enter("Pan_Player", special(Coin.Type.Red));
+		Play.run("wait 1.5");
+		var giant = special(Coin.Type.Giant);
+		enter("Coin_Landing", giant);
+		Assert.True(field<bool>(State.spawner_script, "m_earthquake_in_progress"));
+		Assert.True(giant.GetComponent<Coin>().IsDown);
+		Play.run("wait 1.2");
+		Assert.False(field<bool>(State.spawner_script, "m_earthquake_in_progress"));
+		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void a_teal_coin_raises_the_coin_wall_for_its_duration_and_orange_and_xp_coins_give_their_effects()
+	{
+		begin();
+		enter("Pan_Player", convert(Coin.Type.Teal));
+		Play.run("wait 1");
+		var walls = MainScene.get<CoinWall>();
+		Assert.Equal(CoinWall.WallState.Active, field<CoinWall.WallState>(walls, "m_state"));
+		Assert.True(shown(walls, "m_coin_wall_left"));
+		Play.run("wait 20");
+		Assert.False(shown(walls, "m_coin_wall_left"));
+
+		int specials = State.spawner_script.get_special_coins_in_game().Count;
+		enter("Pan_Player", convert(Coin.Type.Orange));
+		Assert.Equal(specials + 4, State.spawner_script.get_special_coins_in_game().Count);
+
+		var xp = convert(Coin.Type.XP30);
+		float before = State.progression_script.get_current_xp();
+		enter("Pan_Player", xp);
+		Assert.Equal(before + 30 + 2, State.progression_script.get_current_xp());
 		Play.no_exceptions();
 	}
 }
