@@ -14,6 +14,7 @@ public class PlayTests
 		var ints = new List<(string, int)> { ("case_study_LevelBonusRegenLimit", 0), ("case_study_OfflineRegen", 0),
 			("case_study_TapMessage", 0), ("case_study_StartingCoins", 1) };
 		ints.AddRange(more);
+		UnityEngine.Random.seed = 5;
 		string prefs = Play.start(Play.prefs(ints.ToArray()));
 		Play.no_exceptions();
 		return prefs;
@@ -26,7 +27,7 @@ public class PlayTests
 	static GameObject convert(Coin.Type type) { State.spawner_script.convert_coin_to_special(last_gold(), type, false); return State.spawner_script.get_special_coins_in_game().Last(); }
 	static void enter(string trigger, GameObject coin) { Engine.trigger_enter(Commands.find(trigger), coin); Play.run("frames 1"); }
 	static T field<T>(object o, string name) { return (T)MainScene.value(o, name); }
-	static bool shown(object o, string name) { return field<GameObject>(o, name).activeInHierarchy; }
+	static bool shown(object o, string name) { var v = MainScene.value(o, name); return (v as GameObject ?? ((Component)v).gameObject).activeInHierarchy; }
 
 	[Fact]
 	public void a_tap_on_the_board_drops_a_coin_above_it()
@@ -185,6 +186,152 @@ public class PlayTests
 		float before = State.progression_script.get_current_xp();
 		enter("Pan_Player", xp);
 		Assert.Equal(before + 30 + 2, State.progression_script.get_current_xp());
+		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void coins_regenerate_every_thirty_seconds_up_to_the_regen_limit()
+	{
+		begin();
+		Play.run("tap Drop_Zone", "tap Drop_Zone");
+		Assert.Equal(43, State.player_coins);
+		Play.run("wait 28");
+		Assert.Contains("TEXT_REGEN_TIMER: 0", Play.screen());
+		Play.run("wait 3");
+		Assert.Equal(44, State.player_coins);
+		Play.run("wait 30");
+		Assert.Equal(45, State.player_coins);
+		Assert.DoesNotContain("TEXT_REGEN_TIMER", Play.screen());
+		Play.run("wait 30");
+		Assert.Equal(45, State.player_coins);
+		Play.no_exceptions();
+	}
+
+	static void away(TimeSpan span)
+	{
+		Play.run("pause");
+		TimeUtility.save_date_with_key("logoff_time", DateTime.Now - span);
+		PlayerPrefs.Save();
+		Play.run("resume");
+	}
+
+	[Fact]
+	public void time_away_regenerates_coins_at_the_offline_rate_and_the_welcome_screen_shows_them()
+	{
+		begin();
+		for (int i = 0; i < 3; i++) Play.run("tap Drop_Zone");
+		away(TimeSpan.FromMinutes(20));
+		Assert.Equal(44, State.player_coins);
+		Assert.Equal(ScreenType.Welcome, State.menus_script.get_screen());
+		Assert.Contains("m_coins_text: You got 2 Coins while you were away!", Play.screen());
+		Play.run("tap m_continue_button");
+		Assert.Equal(ScreenType.Main, State.menus_script.get_screen());
+		// Capped at the limit: one coin short, a day away gives one.
+		away(TimeSpan.FromDays(1));
+		Assert.Equal(45, State.player_coins);
+		Assert.Contains("You got 1 Coins", Play.screen());
+		Play.run("tap m_continue_button");
+		away(TimeSpan.FromHours(1));
+		Assert.Contains("6 Coins came in while you were away, but your coins were already full.", Play.screen());
+		Assert.Equal(45, State.player_coins);
+		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void a_shake_with_enough_points_spends_them_and_the_shake_tutorial_follows()
+	{
+		begin(("shake_points", 400));
+		Play.run("shake");
+		Assert.Equal(75, PlayerPrefs.GetInt("shake_points"));
+		Play.run("wait 5.1");
+		Assert.Equal(1, PlayerPrefs.GetInt("shake_tutorial"));
+		Assert.True(shown(State.shake_tutorial_script, "m_small_shake_prompt"));
+		// Without enough points nothing happens.
+		Play.run("shake", "frames 2");
+		Assert.Equal(75, PlayerPrefs.GetInt("shake_points"));
+		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void the_plow_moves_back_and_forth_registering_combos_and_saving_the_field()
+	{
+		begin();
+		PlayerPrefs.DeleteKey("special_coins");
+		Play.run("tap Drop_Zone");
+		var plow = MainScene.get<Plow>();
+		var seen = new HashSet<PlowState>();
+		for (int i = 0; i < 150; i++) { Play.run("frames 1"); seen.Add(plow.CurrentState); Assert.InRange(plow.transform.position.z, 0.4f, 1.5f); }
+		Assert.Equal(2, seen.Count);
+		Assert.Equal(1, field<int>(State.coin_drop_tracker_script, "m_drop_combo_1"));
+		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void xp_past_the_threshold_levels_up_with_a_message_then_the_level_bonus_and_the_leveling_prompt()
+	{
+		begin(("current_xp", 39));
+		int gold = State.spawner_script.get_total_coins();
+		Play.run("enter Pan_Player Gold_Coin(Clone)");
+		Assert.Equal(2, State.progression_script.get_current_level());
+		Play.run("wait 0.3");
+		Assert.True(field<Transform>(State.progression_script, "TRANS_LEVEL_UP").gameObject.activeSelf);
+		// The first level's bonus is the coin shower: eight coins.
+		Play.run("wait 2");
+		Assert.Equal(gold - 1 + 8, State.spawner_script.get_total_coins());
+		Play.run("wait 3");
+		Assert.True(shown(State.progression_script, "S_PROMPT_LEVELING"));
+		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void the_fifth_level_bonus_is_the_regen_limit_in_list_a_and_a_gift_coin_in_list_b()
+	{
+		foreach (int b in new[] { 0, 1 })
+		{
+			begin(("case_study_LevelBonusRegenLimit", b), ("current_xp", 300));
+			int limit = State.state_script.get_regen_limit(), specials = State.spawner_script.get_special_coins_in_game().Count;
+			Assert.Equal(5, State.progression_script.get_current_level());
+			enter("Pan_Player", convert(Coin.Type.XP30));
+			Play.run("wait 2");
+			Assert.Equal(6, State.progression_script.get_current_level());
+			Assert.Equal(b == 0 ? limit + 1 : limit, State.state_script.get_regen_limit());
+			Assert.Equal(b == 0 ? specials : specials + 4, State.spawner_script.get_special_coins_in_game().Count);
+		}
+		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void pause_and_quit_save_the_game_and_the_next_run_restores_it()
+	{
+		string prefs = begin();
+		Play.run("tap Drop_Zone", "enter Pan_Player Silver_Coin(Clone)", "pause");
+		int coins = State.player_coins, dollars = State.get_dozer_dollars();
+		var saved = System.IO.File.ReadAllText(prefs);
+		Assert.Contains("logoff_time", saved);
+		Assert.Contains("total_coins", saved);
+		Play.run("resume", "quit");
+		Play.start(prefs);
+		Assert.Equal(coins, State.player_coins);
+		Assert.Equal(dollars, State.get_dozer_dollars());
+		Assert.Equal(1f, State.progression_script.get_current_xp());
+		Assert.Equal(2, State.spawner_script.get_special_coins_in_game().Count);
+		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void the_third_chain_of_three_shows_the_triple_coin_tip_and_stops_time_until_the_next_tap()
+	{
+		begin();
+		for (int chain = 0; chain < 3; chain++)
+		{
+			for (int i = 0; i < 3; i++) enter("Pan_Player", last_gold());
+			if (chain < 2) Play.run("wait 1.1");
+		}
+		Assert.Equal(0f, Time.timeScale);
+		Assert.True(shown(State.tutorial_popup_script, "S_PROMPT_DOUBLE_TRIPLE"));
+		Play.run("frames 10", "tap Drop_Zone");
+		Assert.Equal(State.unpaused_game_speed, Time.timeScale);
+		Assert.False(shown(State.tutorial_popup_script, "S_PROMPT_DOUBLE_TRIPLE"));
 		Play.no_exceptions();
 	}
 }
