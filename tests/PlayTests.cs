@@ -55,9 +55,9 @@ public class PlayTests
 		Play.run("tap Drop_Zone");
 		Assert.Equal(on_board, State.spawner_script.get_total_coins());
 		Assert.Equal(Color.red, field<TextMesh>(State.pan_player_script, "m_gold_coins_text").renderer.material.color);
-		Assert.DoesNotContain(Engine.all_objects(), g => g.name == "m_out_of_coins_dialog(Clone)");
+		Assert.Null(UnityEngine.Object.FindObjectOfType(typeof(PopupWindowOutOfCoins)));
 		Play.run("wait 1.2", "tap Drop_Zone");
-		Assert.Contains(Engine.all_objects(), g => g.name == "m_out_of_coins_dialog(Clone)");
+		Assert.NotNull(UnityEngine.Object.FindObjectOfType(typeof(PopupWindowOutOfCoins)));
 		Play.no_exceptions();
 	}
 
