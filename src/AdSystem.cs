@@ -862,6 +862,7 @@ public class AdSystem : MonoBehaviour {
 				PlayHavenManager.instance.OnErrorContentRequest -= playhaven_error_handler;
 				PlayHavenManager.instance.OnWillDisplayContent -= playhaven_will_display_content;
 				PlayHavenManager.instance.OnPurchasePresented -= handle_playhaven_purchases;
+				PlayHavenManager.instance.OnRewardGiven -= State.pan_player_script.handle_playhaven_reward;
 				
 				Destroy(PlayHavenManager.instance.gameObject);
 				Instantiate(m_play_haven_manager_prefab);
@@ -870,6 +871,7 @@ public class AdSystem : MonoBehaviour {
 				PlayHavenManager.instance.OnErrorContentRequest += playhaven_error_handler;
 				PlayHavenManager.instance.OnWillDisplayContent += playhaven_will_display_content;
 				PlayHavenManager.instance.OnPurchasePresented += handle_playhaven_purchases;
+				PlayHavenManager.instance.OnRewardGiven += State.pan_player_script.handle_playhaven_reward;
 			}
 		}else {
 			set_internal_ad_active(true); //turns on the input blocker if it was off while offline.
