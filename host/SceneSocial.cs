@@ -128,7 +128,7 @@ public class SocialButton : MonoBehaviour
 	}
 }
 
-/// <summary>The panel's visibility and text bindings to SocialScreen's properties.</summary>
+/// <summary>The panel's visibility and text bindings to SocialScreen's properties: they follow each change at once.</summary>
 public class SocialView : MonoBehaviour
 {
 	public SocialScreen screen;
@@ -136,7 +136,14 @@ public class SocialView : MonoBehaviour
 	public GameObject[] pages;
 	public TextMesh subtitle;
 
-	void LateUpdate()
+	void Start()
+	{
+		foreach (EZData.Property p in new EZData.Property[] { screen.SocialScreenVisibleProperty, screen.FacebookLoggedInProperty, screen.SocialScreenModeProperty, screen.InboxHasGiftsProperty, screen.InboxSubtitleProperty })
+			p.OnChange += apply;
+		apply();
+	}
+
+	void apply()
 	{
 		root.SetActive(screen.SocialScreenVisible);
 		logged_out.SetActive(!screen.FacebookLoggedIn);
