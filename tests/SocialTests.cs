@@ -14,7 +14,8 @@ public class SocialTests
 	/// the game) and an app request from friend 101 for each request data given.</summary>
 	static string start(string[] friends, params string[] requests)
 	{
-		string prefs = Play.start();
+		// Case A of the new player sale (no sale today), so leaving the welcome screen reaches the panel.
+		string prefs = Play.start(Play.prefs(("case_study_NewPlayerSale", 0)));
 		seed(friends, requests);
 		return prefs;
 	}
