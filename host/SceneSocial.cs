@@ -24,9 +24,10 @@ public static partial class MainScene
 		}
 	}
 
-	/// <summary>The rest of the panel: its parts, buttons and bindings, and the objects it talks to.</summary>
+	/// <summary>The panel: its lists, parts, buttons and bindings, and the objects it talks to.</summary>
 	static void social()
 	{
+		social_panel();
 		var social = get<SocialScreen>();
 		set(social, "m_options_screen", get<Options>().gameObject);
 		var blocker = placeholder("m_input_blocker", social.transform);
