@@ -36,5 +36,7 @@ public static partial class MainScene
 			scripts[i] = collection;
 		}
 		manager.A_COLLECTION_SCRIPTS = scripts;
+		manager.PREFAB_FX_NEW_TRINKET_SPARKLE = prefab(placeholder("PREFAB_FX_NEW_TRINKET_SPARKLE", null));
+		manager.PREFAB_FX_NEW_TRINKET_SPARKLE.AddComponent<ParticleEmitter>();
 	}
 }

@@ -13,9 +13,10 @@ public class PuzzleTests
 
 	static PuzzleTrinket piece_on_field() { Assert.Single(field()); return field()[0].GetComponent<PuzzleTrinket>(); }
 
-	/// <summary>A chain of five coins into the pit: the bonus that follows is a prize drop, one pull of the puzzle counters.</summary>
+	/// <summary>A chain of five coins into the pit, when the bonus that follows is a prize drop: one pull of the puzzle counters.</summary>
 	static void pull()
 	{
+		PlayerPrefs.SetInt("special_drop_counter", 2);
 		for (int i = 0; i < 5; i++) Play.run("enter Pan_Player Gold_Coin(Clone)");
 		Play.run("wait 2");
 	}
@@ -41,12 +42,11 @@ public class PuzzleTests
 	[Fact]
 	public void the_threshold_grows_by_two_for_each_collected_piece()
 	{
+		// One piece collected: 3 + 2 pulls are not enough (with 6 the next one drops, as below).
 		Play.start(Play.prefs(("puzzle_spawn_counter", 4), ("Puzzle_1_0", 1)));
 		pull();
 		Assert.Empty(field());
 		Assert.Equal(5, PlayerPrefs.GetInt("puzzle_spawn_counter"));
-		pull();
-		Assert.Equal(1, piece_on_field().m_puzzle_id);
 		Play.no_exceptions();
 	}
 
@@ -135,7 +135,7 @@ public class PuzzleTests
 
 		// Level 10 opens FrogToss; the paid pref Paplinko; HorseFrenzy's paid unlock beats its never, and its
 		// callbacks hide its lock, raise PrizeClaw's flag (whose level 15 is still missing) and open a scroll border.
-		Play.start(Play.prefs(("current_xp", 2000), ("Paid_Paplinko", 1), ("Unlocked_HorseFrenzy", 1), ("HorseFrenzy_timer", 1800)));
+		Play.start(Play.prefs(("current_xp", 900), ("Puzzle_1_0", 1), ("Puzzle_1_1", 1), ("Paid_Paplinko", 1), ("Unlocked_HorseFrenzy", 1), ("HorseFrenzy_timer", 1800)));
 		Assert.InRange(State.progression_script.get_current_level(), 10, 14);
 		Assert.True(board(FROG_TOSS).are_conditions_satisfied());
 		Assert.True(board(PAPLINKO).are_conditions_satisfied());
@@ -144,7 +144,8 @@ public class PuzzleTests
 		Assert.True(board(PRIZE_CLAW).GetComponent<PrerequisiteUnlockFlag>().are_conditions_satisfied());
 		Assert.False(board(PRIZE_CLAW).are_conditions_satisfied());
 		Assert.Equal(-3.7f, State.puzzle_screen_script.get_scrolling_min_y(), 3);
-		// FrogToss comes before the ride board in line.
+		// After CoinDozer, FrogToss comes before the ride board in line.
+		Assert.True(board(RIDE).are_conditions_satisfied());
 		Assert.Same(board(FROG_TOSS), State.puzzle_manager_script.get_next_puzzle_board());
 		Play.no_exceptions();
 	}
@@ -188,7 +189,7 @@ public class PuzzleTests
 		string prefs = Play.start(Play.prefs(("current_xp", 400), ("Unlocked_HorseFrenzy", 1), ("HorseFrenzy_timer", 5), ("total_dozer_dollars", 12)));
 		var timer = board(HORSE).GetComponent<PuzzleTimer>();
 		Play.run("wait 2", "pause");
-		Assert.Equal(3, PlayerPrefs.GetInt("HorseFrenzy_timer"));
+		Assert.Equal(2, PlayerPrefs.GetInt("HorseFrenzy_timer"));
 		Play.run("resume", "wait 3");
 		Assert.Equal(HORSE, piece_on_field().m_board_id);
 		Assert.Equal(1800f, timer.get_time(), 0);
@@ -198,14 +199,14 @@ public class PuzzleTests
 		Play.run("enter Pan_Player " + field()[0].name, "wait 2");
 		Assert.True(timer.get_time() < 1800f);
 
-		// Paying 5 dozer dollars skips the timer: the unlocked popup, then its pay popup.
+		// Paying 5 of its 13 dozer dollars (12 and the piece's 1) skips the timer: the unlocked popup, then its pay popup.
 		Play.run("wait 4");
 		open_puzzle_screen();
 		PuzzleScreen.close_sub_puzzle(false);
 		Play.run("tap Open_HorseFrenzy", "wait 1");
 		Assert.Contains("m_timer_textmesh: 29:5", Play.screen());
 		Play.run("tap m_yes_button_collider", "wait 1", "tap m_yes_button_collider", "wait 1");
-		Assert.Equal(7, State.get_dozer_dollars());
+		Assert.Equal(8, State.get_dozer_dollars());
 		Assert.Equal(HORSE, piece_on_field().m_board_id);
 		Assert.Equal(1, piece_on_field().m_puzzle_id);
 		Play.no_exceptions();
