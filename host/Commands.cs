@@ -30,6 +30,12 @@ public static class Commands
 				Engine.touch(target, TouchPhase.Began); frames(1);
 				Engine.touch(target, TouchPhase.Ended); frames(1);
 				break;
+			case "drag":
+				// A finger on NAME moves DY pixels up the screen (down if negative) in four steps and lifts.
+				var dragged = find(words[1]);
+				float dy = float.Parse(words[2], CultureInfo.InvariantCulture);
+				for (int step = 0; step <= 5; step++) { Engine.touch(dragged, step == 0 ? TouchPhase.Began : step == 5 ? TouchPhase.Ended : TouchPhase.Moved, dy * Math.Min(step, 4) / 4f); frames(1); }
+				break;
 			case "key": Engine.key_up((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); frames(1); break;
 			case "shake": Engine.shake(new Vector3(3f, 3f, 3f)); frames(1); break;
 			case "enter": Engine.trigger_enter(find(words[1]), find(words[2])); frames(1); break;

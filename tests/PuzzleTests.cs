@@ -236,6 +236,25 @@ public class PuzzleTests
 	}
 
 	[Fact]
+	public void the_puzzle_screen_scrolls_within_its_limits_and_springs_back()
+	{
+		Play.start(Play.prefs(("current_xp", 400)));
+		open_puzzle_screen();
+		var list = State.puzzle_screen_script.transform;
+		Assert.Equal(0.5f, list.localPosition.y, 3);
+		Play.run("drag Sub_Puzzles -400", "wait 2");
+		Assert.InRange(list.localPosition.y, -2.7f, -1f);
+		// Past the top it goes little further than the overscroll of 0.6, then springs back.
+		Play.run("drag Sub_Puzzles 4000");
+		Assert.InRange(list.localPosition.y, 0.6f, 1.2f);
+		Play.run("wait 2");
+		Assert.Equal(0.5f, list.localPosition.y, 3);
+		Play.run("drag Sub_Puzzles -4000", "drag Sub_Puzzles -4000", "wait 3");
+		Assert.Equal(-2.7f, list.localPosition.y, 3);
+		Play.no_exceptions();
+	}
+
+	[Fact]
 	public void the_pieces_on_the_field_are_restored_at_the_next_start()
 	{
 		string prefs = Play.start(Play.prefs(("puzzle_spawn_counter", 3)));

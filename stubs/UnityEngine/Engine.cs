@@ -107,13 +107,13 @@ namespace UnityEngine
 			Debug.LogError(e.ToString());
 		}
 
-		/// <summary>During the next frame there is one touch in this phase at the screen's centre, and a
+		/// <summary>During the next frame there is one touch in this phase at the screen's centre (dy pixels above it), and a
 		/// raycast hits target's collider (one is added if it has none); with no target it hits nothing.</summary>
-		public static void touch(GameObject target, TouchPhase phase)
+		public static void touch(GameObject target, TouchPhase phase, float dy = 0f)
 		{
 			Input.s_touching = true;
 			Input.s_touch_target = target;
-			Input.s_touch = new Touch { phase = phase, position = new Vector2(Screen.width / 2, Screen.height / 2) };
+			Input.s_touch = new Touch { phase = phase, position = new Vector2(Screen.width / 2, Screen.height / 2 + dy) };
 			if (Object.alive(target)) collider_of(target);
 		}
 
