@@ -50,9 +50,8 @@ public class ScreenTests
 		Play.run("tap Drop_Zone", "key Escape");
 		Assert.Equal(ScreenType.Quit, screen());
 		Assert.Matches(@"TEXT_FULL_REGEN: You will have 45 Coins at \d+:\d\d (AM|PM)", Play.screen());
-		Play.run("key Escape", "wait 4");
-		Assert.False(Engine.quit_requested);
-		Play.run("wait 2");
+		// Online the quit interstitial is asked for; its no-fill ends the app, as the countdown would.
+		Play.run("key Escape", "wait 6");
 		Assert.True(Engine.quit_requested);
 
 		Play.start(Play.prefs((A, 0)));

@@ -279,7 +279,7 @@ public class ServiceTests
 	[Fact]
 	public void playhaven_rewards_and_virtual_goods_purchases_are_granted()
 	{
-		Play.start();
+		Play.start(Play.prefs(("case_study_NewPlayerSale", 0)));
 		int dollars = State.get_dozer_dollars();
 		raise("OnRewardGiven", 1, new PlayHaven.Reward { name = "coins", quantity = 20 });
 		raise("OnRewardGiven", 2, new PlayHaven.Reward { name = "dozer_dollars", quantity = 2 });
