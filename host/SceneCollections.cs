@@ -49,17 +49,8 @@ public static partial class MainScene
 		manager.PREFAB_FX_NEW_TRINKET_SPARKLE.AddComponent<ParticleEmitter>();
 
 		// The tier upgrade popup (yes spends the dozer dollars), and the buy-dozer-dollars popup it shows when they are too few.
-		var upgrade = popup<PopupWindowPrizeTierUpgrade>("Tier_Upgrade");
-		set(upgrade.GetComponent<PopupWindowPrizeTierUpgrade>(), "m_popup_window_insufficient_dd", popup<PopupWindowBuyDozerDollars>("Buy_Dozer_Dollars"));
+		var upgrade = popup<PopupWindowPrizeTierUpgrade>("Tier_Upgrade_Popup", "m_yes_button_collider", "m_no_button_collider");
+		set(upgrade.GetComponent<PopupWindowPrizeTierUpgrade>(), "m_popup_window_insufficient_dd", buy_dozer_dollars_popup);
 		set(manager, "m_popup_window_prize_tier_upgrade", upgrade);
-	}
-
-	static GameObject popup<T>(string name) where T : PopupWindowYesNoQuestionBase
-	{
-		var go = prefab(placeholder(name + "_Popup", null));
-		var script = go.AddComponent<T>();
-		set(script, "m_yes_button_collider", placeholder(name + "_Yes", go.transform));
-		set(script, "m_no_button_collider", placeholder(name + "_No", go.transform));
-		return go;
 	}
 }

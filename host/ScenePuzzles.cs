@@ -23,17 +23,16 @@ public static partial class MainScene
 		set(screen, "m_scrolling_min_overscroll_adjust", new[] { 0f });
 		set(screen, "m_scrolling_borders_enabled", new[] { false });
 
-		var collected = popup<PopupWindowWithDismissButton>("Popup_Piece_Collected", true);
-		var uncollected = popup<PopupWindowWithDismissButton>("Popup_Piece_Uncollected", true);
-		var board_locked = popup<PopupWindowWithDismissButton>("Popup_Board_Locked", false);
-		var buy_dd = popup<PopupWindowBuyDozerDollars>("Popup_Buy_Dozer_Dollars", false);
-		var pay_unlock = popup<PopupWindowPayToUnlockPuzzle>("Popup_Pay_To_Unlock", false);
-		set(pay_unlock.GetComponent<PopupWindowPayToUnlockPuzzle>(), "m_popup_window_insufficient_dd", buy_dd);
-		var locked = popup<PopupWindowTimerPuzzleLocked>("Popup_Timer_Locked", false);
+		var collected = turning(popup<PopupWindowWithDismissButton>("Popup_Piece_Collected"));
+		var uncollected = turning(popup<PopupWindowWithDismissButton>("Popup_Piece_Uncollected"));
+		var board_locked = popup<PopupWindowWithDismissButton>("Popup_Board_Locked");
+		var pay_unlock = popup<PopupWindowPayToUnlockPuzzle>("Popup_Pay_To_Unlock");
+		set(pay_unlock.GetComponent<PopupWindowPayToUnlockPuzzle>(), "m_popup_window_insufficient_dd", buy_dozer_dollars_popup);
+		var locked = popup<PopupWindowTimerPuzzleLocked>("Popup_Timer_Locked");
 		set(locked.GetComponent<PopupWindowTimerPuzzleLocked>(), "pay_to_unlock_popup", pay_unlock);
-		var pay_spawn = popup<PopupWindowPayToSpawnPuzzlePiece>("Popup_Pay_To_Spawn", false);
-		set(pay_spawn.GetComponent<PopupWindowPayToSpawnPuzzlePiece>(), "m_popup_window_insufficient_dd", buy_dd);
-		var unlocked = popup<PopupWindowTimerPuzzleUnlocked>("Popup_Timer_Unlocked", false);
+		var pay_spawn = popup<PopupWindowPayToSpawnPuzzlePiece>("Popup_Pay_To_Spawn");
+		set(pay_spawn.GetComponent<PopupWindowPayToSpawnPuzzlePiece>(), "m_popup_window_insufficient_dd", buy_dozer_dollars_popup);
+		var unlocked = popup<PopupWindowTimerPuzzleUnlocked>("Popup_Timer_Unlocked");
 		set(unlocked.GetComponent<PopupWindowTimerPuzzleUnlocked>(), "m_popup_window_pay_to_spawn_puzzle", pay_spawn);
 
 		var boards = new PuzzleBoard[PUZZLE_BOARDS.Length];
@@ -118,15 +117,10 @@ public static partial class MainScene
 		set(manager, "m_puzzle_boards", boards);
 	}
 
-	/// <summary>A popup template; the piece popups show the piece's prize turning.</summary>
-	static GameObject popup<T>(string name, bool turning) where T : PopupWindowBase
+	/// <summary>The piece popups show the piece's prize turning.</summary>
+	static GameObject turning(GameObject popup)
 	{
-		var go = prefab(placeholder(name, null));
-		var window = go.AddComponent<T>();
-		set(window, "m_transition_animation", go.AddComponent<TransitionAnimation>());
-		set(window, "m_display_text_textmesh", placeholder(name + "_Text", go.transform).AddComponent<TextMesh>());
-		if (turning) placeholder(name + "_Turning", go.transform).AddComponent<RotatingObject>();
-		placeholder(name + "_Texture", go.transform).AddComponent<DisplayTextureArea>();
-		return go;
+		placeholder(popup.name + "_Turning", popup.transform).AddComponent<RotatingObject>();
+		return Engine.prefab(popup);
 	}
 }

@@ -27,27 +27,12 @@ public static partial class MainScene
 		set(get<Menus>(), "m_iap_sale_popup_window", sale);
 		set(get<InAppPurchasing>(), "m_iap_sale_popup_window", sale);
 		set(get<sGame>(), "m_out_of_coins_dialog", popup<PopupWindowOutOfCoins>("OutOfCoinsPopup", "m_close_button", "m_free_button", "m_buy_button"));
-		buy_dozer_dollars_popup = popup<PopupWindowBuyDozerDollars>("BuyDozerDollarsPopup", "m_yes_button_collider", "m_no_button_collider");
 
 		// The debug menu: a popup list whose selections come back to it.
 		var debug = new GameObject("DebugMenu");
 		var list = debug.AddComponent<UIMultiPopupList>();
 		list.eventReceiver = debug;
 		set(debug.AddComponent<DebugMenu>(), "m_popup_list", list);
-	}
-
-	/// <summary>The popup that asks to buy dozer dollars (the puzzles' insufficient-dozer-dollars popup).</summary>
-	public static GameObject buy_dozer_dollars_popup;
-
-	/// <summary>A popup template: the window script, its text, its transition and its buttons, named after their fields.</summary>
-	static GameObject popup<T>(string name, params string[] buttons) where T : PopupWindowBase
-	{
-		var go = new GameObject(name);
-		var window = go.AddComponent<T>();
-		set(window, "m_display_text_textmesh", placeholder(name + "_text", go.transform).AddComponent<TextMesh>());
-		set(window, "m_transition_animation", go.AddComponent<TransitionAnimation>());
-		foreach (var button in buttons) set(window, button, placeholder(button, go.transform));
-		return prefab(go);
 	}
 
 	/// <summary>Levels 0 and 1: PreLoading, which loads the level it names, and Loading, which shows

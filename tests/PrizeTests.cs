@@ -129,9 +129,9 @@ public class PrizeTests
 		// Eight full sets of cars, held at tier 6 while the extra tiers are locked.
 		var cars = join(counts(10, 8, 8, 8, 8), ("cars_cbonus", 6), ("dozer_dollars_unlocked", 1));
 		Play.start(prefs(null, join(cars, ("total_dozer_dollars", 9))));
-		Play.run("tap OBJ_B_PRIZES", "tap Cars_Lock", "tap OBJ_B_UPGRADE", "wait 1", "tap Tier_Upgrade_Yes", "wait 1");
+		Play.run("tap OBJ_B_PRIZES", "tap Cars_Lock", "tap OBJ_B_UPGRADE", "wait 1", "tap m_yes_button_collider", "wait 1");
 		Play.no_exceptions();
-		Assert.True(active("Buy_Dozer_Dollars_Popup(Clone)"));
+		Assert.True(active("BuyDozerDollarsPopup(Clone)"));
 		Assert.False(active("Tier_Upgrade_Popup(Clone)"));
 		Assert.Equal(9, State.get_dozer_dollars());
 		Assert.Equal(0, PlayerPrefs.GetInt("Set10::TierUnlock"));
@@ -141,7 +141,7 @@ public class PrizeTests
 		Assert.True(manager.OBJ_B_UPGRADE.activeSelf);
 		Play.run("tap OBJ_B_UPGRADE", "wait 1");
 		Assert.True(active("Tier_Upgrade_Popup(Clone)"));
-		Play.run("tap Tier_Upgrade_Yes", "wait 3");
+		Play.run("tap m_yes_button_collider", "wait 3");
 		Play.no_exceptions();
 		Assert.Equal(0, State.get_dozer_dollars());
 		Assert.Equal(1, PlayerPrefs.GetInt("Set10::TierUnlock"));

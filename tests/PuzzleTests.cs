@@ -178,7 +178,7 @@ public class PuzzleTests
 		Play.run("tap Open_HorseFrenzy", "wait 1", "tap m_yes_button_collider", "wait 1", "tap m_yes_button_collider", "wait 1");
 		Assert.Equal(9, State.get_dozer_dollars());
 		Assert.False(board(HORSE).are_conditions_satisfied());
-		Assert.NotNull(Commands.find("Popup_Buy_Dozer_Dollars(Clone)"));
+		Assert.NotNull(Commands.find("BuyDozerDollarsPopup(Clone)"));
 		Assert.Null(Commands.find("Popup_Pay_To_Unlock(Clone)"));
 		Play.no_exceptions();
 	}
@@ -221,9 +221,9 @@ public class PuzzleTests
 		Play.run("tap Open_CoinDozer", "wait 1");
 		Assert.True(PuzzleScreen.get_is_sub_puzzle_open());
 		Play.run("tap CoinDozer_Piece_0", "wait 1");
-		Assert.Contains("Popup_Piece_Collected_Text: CoinDozer Puzzle is 50% Complete!", Play.screen());
+		Assert.Contains("Popup_Piece_Collected_text: CoinDozer Puzzle is 50% Complete!", Play.screen());
 		Play.run("tap m_dismiss_window_collider", "wait 1", "tap CoinDozer_Piece_1", "wait 1");
-		Assert.Contains("Popup_Piece_Uncollected_Text: You must collect the CoinDozer_Piece_1 Prize", Play.screen());
+		Assert.Contains("Popup_Piece_Uncollected_text: You must collect the CoinDozer_Piece_1 Prize", Play.screen());
 		Play.run("tap m_dismiss_window_collider", "wait 1", "tap Close_CoinDozer", "wait 1");
 		Assert.False(PuzzleScreen.get_is_sub_puzzle_open());
 		// A locked board shows its locked popup instead.
