@@ -27,6 +27,10 @@ public static partial class MainScene
 		set(spawner, "SPECIAL_COIN_SCALE_MODIFIER", new PlatformFloat { m_default = 1f });
 		set(spawner, "TRANS_COIN_SPAWN", point("Coin_Spawn", new Vector3(-0.83f, 0.17f, -1.5f)));
 		set(spawner, "TRANS_GIANT_COIN_SPAWN", point("Giant_Coin_Spawn", new Vector3(0f, 1f, 1f)));
+		// The special coins a chain bonus or a gift coin makes: those with an effect in Pan_Player; the coin
+		// wall's teal coin only where the board has walls (Pan_Player looks for them), which is not on iPad.
+		set(spawner, "m_spawnable_base_special_coin_types", new List<Coin.Type> { Coin.Type.Blue, Coin.Type.Red, Coin.Type.Silver, Coin.Type.Orange });
+		set(spawner, "m_spawnable_special_coin_types_non_ipad_only", new List<Coin.Type> { Coin.Type.Teal });
 		set(game, "m_prefab_gold_coin", gold);
 		set(game, "m_prefab_gold_coin_w_box", gold_w_box);
 		set(game, "m_prefab_gift_coin", special[Coin.type_to_index(Coin.Type.Orange)]);
@@ -38,6 +42,11 @@ public static partial class MainScene
 		var board = placeholder("Drop_Zone", null);
 		board.transform.position = new Vector3(0f, 0.5f, 1.2f);
 		game.COIN_DROP_LOCATION_OBJECTS = new[] { board, game.OBJ_FLOOR_BUTTON, plow };
+		// The drop indicators: a drop uses one, which comes back after its time; Pan_Player adds one at 50 coins.
+		var limiter = new GameObject("Coin_Drop_Limiter").AddComponent<CoinDropLimiter>();
+		set(limiter, "m_indicator_regeneration_time", new PlatformFloat { m_default = 1f });
+		set(game, "m_coin_drop_limiter", limiter);
+		set(get<Pan_Player>(), "m_coin_drop_limiter", limiter.gameObject);
 
 		// Where dropped coins land, and the side walls that a teal coin raises.
 		placeholder("Coin_Landing", null).AddComponent<CoinLandingTrigger>();

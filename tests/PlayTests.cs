@@ -41,7 +41,23 @@ public class PlayTests
 		var coin = last_gold();
 		Assert.True(coin.transform.position.y > Commands.find("Drop_Zone").transform.position.y);
 		Assert.Equal(1, field<int>(State.coin_drop_tracker_script, "m_total_coins_dropped"));
+		// Four drop indicators under 50 coins: a fifth tap at once drops nothing, one after an indicator's time does.
+		Play.run("tap Drop_Zone", "tap Drop_Zone", "tap Drop_Zone", "tap Drop_Zone");
+		Assert.Equal(coins - 4, State.player_coins);
+		Play.run("wait 1", "tap Drop_Zone");
+		Assert.Equal(coins - 5, State.player_coins);
 		Play.no_exceptions();
+	}
+
+	[Fact]
+	public void reaching_fifty_coins_gives_a_fifth_drop_indicator()
+	{
+		begin();
+		for (int i = 0; i < 10; i++) enter("Pan_Player", last_gold());
+		Play.run("wait 1.1");
+		int coins = State.player_coins;
+		for (int i = 0; i < 6; i++) Play.run("tap Drop_Zone");
+		Assert.Equal(coins - 5, State.player_coins);
 	}
 
 	[Fact]
@@ -181,6 +197,7 @@ public class PlayTests
 		int specials = State.spawner_script.get_special_coins_in_game().Count;
 		enter("Pan_Player", convert(Coin.Type.Orange));
 		Assert.Equal(specials + 4, State.spawner_script.get_special_coins_in_game().Count);
+		Assert.DoesNotContain(State.spawner_script.get_special_coins_in_game(), c => c.GetComponent<Coin>().CoinType == Coin.Type.Gold);
 
 		var xp = convert(Coin.Type.XP30);
 		float before = State.progression_script.get_current_xp();
