@@ -1,5 +1,6 @@
-// The start: does the engine's part for the game's scripts. Builds the Main scene, runs its frames and
-// reads one command a line from standard input (see README.md) until the input ends or the game quits.
+// The start: does the engine's part for the game's scripts. Starts at the build's first level, which goes on
+// to the Main scene, runs the frames and reads one command a
+// line from standard input (see README.md) until the input ends or the game quits.
 using System;
 using UnityEngine;
 
@@ -9,7 +10,7 @@ public static class Program
 	{
 		string prefs_path = args.Length > 0 ? args[0] : (Environment.GetEnvironmentVariable("GAME_PREFS") ?? "game.prefs");
 		Engine.development_build = Environment.GetEnvironmentVariable("GAME_DEVELOPMENT_BUILD") == "1";
-		MainScene.load(prefs_path);
+		MainScene.launch(prefs_path);
 		Commands.run(Console.In);
 		return 0;
 	}

@@ -39,10 +39,7 @@ public static partial class MainScene
 	/// "Loading..." and loads Main.</summary>
 	static void loading_scene(int level)
 	{
-		Engine.reset(Engine.prefs_path);
-		Engine.begin_load();
 		if (level == 0) set(new GameObject("PreLoading").AddComponent<PreLoading>(), "m_load_level_name", "Loading");
 		else set(new GameObject("Loading").AddComponent<Loading>(), "m_loading_text", placeholder("m_loading_text", null).AddComponent<TextMesh>());
-		Engine.end_load();
 	}
 }

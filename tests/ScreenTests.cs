@@ -210,20 +210,4 @@ public class ScreenTests
 		Assert.Equal(9f, State.get_bonus_offline_minutes_per_coin());
 		Assert.False(State.case_study_manager_script.should_show_welcome_interstitial_a());
 	}
-
-	[Fact]
-	public void preloading_and_loading_show_loading_then_load_the_main_scene()
-	{
-		Play.start(Play.prefs((A, 0)));
-		Application.LoadLevel("PreLoading");
-		Play.run("frames 2");
-		Assert.Equal("Loading", Application.loadedLevelName);
-		Assert.Contains("m_loading_text: Loading", Play.screen());
-		Play.run("wait 0.25");
-		Assert.Contains("m_loading_text: Loading..", Play.screen());
-		Play.run("wait 0.2");
-		Assert.Equal(2, Application.loadedLevel);
-		Assert.Equal(ScreenType.Main, screen());
-		Play.no_exceptions();
-	}
 }

@@ -10,7 +10,9 @@ public class StartTests
 		// Case A of the regen limit study: a limit of 45, so a spent coin regenerates.
 		string prefs = Play.start(Play.prefs(("case_study_LevelBonusRegenLimit", 0)));
 		Play.no_exceptions();
-		Assert.True(State.is_new_player);
+		Assert.True(State.is_first_app_session);
+		// The app's resume at launch gives a new player no coins for time away and no welcome screen.
+		Assert.Equal(ScreenType.Main, State.menus_script.get_screen());
 		Assert.Equal(45, State.state_script.get_regen_limit());
 		Assert.Equal(45, State.player_coins);
 		string screen = Play.screen();
@@ -29,5 +31,25 @@ public class StartTests
 		Play.no_exceptions();
 		Assert.False(State.is_new_player);
 		Assert.Equal(44, State.player_coins);
+	}
+
+	[Fact]
+	public void a_cold_start_after_time_away_goes_through_loading_and_gives_the_coins_for_it_once_with_the_welcome_screen()
+	{
+		string prefs = Play.start(Play.prefs(("case_study_LevelBonusRegenLimit", 0), ("case_study_OfflineRegen", 0)));
+		Play.run("tap Drop_Zone", "tap Drop_Zone", "tap Drop_Zone", "quit");
+		// 20 minutes at 9 minutes a coin: 2 coins.
+		TimeUtility.save_date_with_key("logoff_time", System.DateTime.Now.AddMinutes(-20));
+		PlayerPrefs.Save();
+		MainScene.launch(prefs);
+		Play.run("frames 2");
+		Assert.Contains("m_loading_text: Loading", Play.screen());
+		Play.run("wait 0.5");
+		Assert.Equal("Main", Application.loadedLevelName);
+		Assert.Equal(44, State.player_coins);
+		Assert.Equal(ScreenType.Welcome, State.menus_script.get_screen());
+		Assert.Contains("m_coins_text: You got 2 Coins while you were away!", Play.screen());
+		Assert.Contains("PlayHaven: ContentRequest game_launch", Play.log.ToString());
+		Play.no_exceptions();
 	}
 }

@@ -26,7 +26,7 @@ namespace UnityEngine
 
 		public static void LoadLevel(string name) { load(System.Array.IndexOf(Engine.levels, name), name); }
 
-		/// <summary>The host's loader builds the level; with none, or a level it does not list, the request is only logged.</summary>
+		/// <summary>The host's loader builds the level once the frame is over; with none, or a level it does not list, the request is only logged.</summary>
 		static void load(int index, string name)
 		{
 			if (Engine.load_level == null || index < 0)
@@ -34,9 +34,7 @@ namespace UnityEngine
 				Debug.Log("LoadLevel: " + (string.IsNullOrEmpty(name) ? index.ToString() : name));
 				return;
 			}
-			Engine.load_level(index);
-			loadedLevel = index;
-			loadedLevelName = name;
+			Engine.pending_level = index;
 		}
 	}
 

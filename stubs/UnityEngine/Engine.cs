@@ -18,7 +18,10 @@ namespace UnityEngine
 		public static bool quit_requested;
 		public static NetworkReachability reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		public static TextWriter log = Console.Out;
+		/// <summary>The host's builder of a level's objects, by build index.</summary>
 		public static Action<int> load_level;
+		/// <summary>The level that Application.LoadLevel asked for, loaded once the frame is over as the engine does; -1 for none.</summary>
+		internal static int pending_level = -1;
 		/// <summary>The levels in build order, so that Application.LoadLevel(name) finds the index it passes to load_level.</summary>
 		public static string[] levels = new string[0];
 		/// <summary>A development build (Debug.isDebugBuild); a release build unless the host sets it.</summary>
@@ -36,6 +39,7 @@ namespace UnityEngine
 			AudioListener.volume = 1f;
 			quit_requested = false;
 			loading = false;
+			pending_level = -1;
 			exceptions = 0;
 			errors.Clear();
 			reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -68,19 +72,23 @@ namespace UnityEngine
 		}
 
 		/// <summary>One frame: Start, FixedUpdate, Update, Invokes, coroutines, LateUpdate, end-of-frame
-		/// coroutines, then the destroyed objects go and the frame's input is over.</summary>
+		/// coroutines, then the destroyed objects go and the frame's input is over. What started in it then
+		/// hears that the app is in the foreground, as the device tells each object as it starts (so the
+		/// scene that a launch ends in hears it once), and a level that was asked for is loaded.</summary>
 		public static void frame()
 		{
 			Time.deltaTime = frame_seconds * Time.timeScale;
 			Time.time += Time.deltaTime;
 			Time.realtimeSinceStartup += frame_seconds;
 			Time.frameCount++;
+			var started = new List<MonoBehaviour>();
 			for (int i = 0; i < Scene.behaviours.Count; i++)
 			{
 				var b = Scene.behaviours[i];
 				if (!b.m_started && Scene.runs(b))
 				{
 					b.m_started = true;
+					started.Add(b);
 					Messages.send(b, "Start", null, false);
 				}
 			}
@@ -92,6 +100,21 @@ namespace UnityEngine
 			Scene.run_coroutines(true);
 			Scene.destroy_pending();
 			Input.clear();
+			foreach (var b in started)
+				if (Scene.runs(b)) Messages.send(b, "OnApplicationPause", false, true);
+			if (pending_level >= 0) load(pending_level);
+		}
+
+		/// <summary>A level load: the scene's objects are replaced by the level's; PlayerPrefs and static fields stay.</summary>
+		public static void load(int level)
+		{
+			pending_level = -1;
+			Scene.clear();
+			Application.loadedLevel = level;
+			Application.loadedLevelName = levels[level];
+			begin_load();
+			load_level(level);
+			end_load();
 		}
 
 		static void each(string message)
