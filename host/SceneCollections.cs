@@ -48,6 +48,15 @@ public static partial class MainScene
 		manager.PREFAB_FX_NEW_TRINKET_SPARKLE = prefab(placeholder("FX_New_Trinket_Sparkle", null));
 		manager.PREFAB_FX_NEW_TRINKET_SPARKLE.AddComponent<ParticleEmitter>();
 
+		// The upgrade button shows once dozer dollars are unlocked; the tier banner, with its text on its background,
+		// once a tier unlocks.
+		manager.OBJ_B_UPGRADE = placeholder("OBJ_B_UPGRADE", manager.transform);
+		manager.OBJ_B_UPGRADE.SetActive(false);
+		manager.OBJ_REWARD_UNLOCKED = placeholder("OBJ_REWARD_UNLOCKED", manager.transform);
+		manager.OBJ_UNLOCKED_TEXT_BACKGROUND = placeholder("OBJ_UNLOCKED_TEXT_BACKGROUND", manager.OBJ_REWARD_UNLOCKED.transform);
+		manager.TEXT_UNLOCKED = placeholder("TEXT_UNLOCKED", manager.OBJ_UNLOCKED_TEXT_BACKGROUND.transform).AddComponent<TextMesh>();
+		manager.OBJ_REWARD_UNLOCKED.SetActive(false);
+
 		// The tier upgrade popup (yes spends the dozer dollars), and the buy-dozer-dollars popup it shows when they are too few.
 		var upgrade = popup<PopupWindowPrizeTierUpgrade>("Tier_Upgrade_Popup", "m_yes_button_collider", "m_no_button_collider");
 		set(upgrade.GetComponent<PopupWindowPrizeTierUpgrade>(), "m_popup_window_insufficient_dd", buy_dozer_dollars_popup);

@@ -33,7 +33,17 @@ public static partial class MainScene
 		var pay_spawn = popup<PopupWindowPayToSpawnPuzzlePiece>("Popup_Pay_To_Spawn");
 		set(pay_spawn.GetComponent<PopupWindowPayToSpawnPuzzlePiece>(), "m_popup_window_insufficient_dd", buy_dozer_dollars_popup);
 		var unlocked = popup<PopupWindowTimerPuzzleUnlocked>("Popup_Timer_Unlocked");
-		set(unlocked.GetComponent<PopupWindowTimerPuzzleUnlocked>(), "m_popup_window_pay_to_spawn_puzzle", pay_spawn);
+		var unlocked_window = unlocked.GetComponent<PopupWindowTimerPuzzleUnlocked>();
+		set(unlocked_window, "m_popup_window_pay_to_spawn_puzzle", pay_spawn);
+		// The timer and the spawn-now (yes) button hide with their parents once no piece is left to spawn.
+		var timer = placeholder("m_timer_parent_gameobject", unlocked.transform);
+		set(unlocked_window, "m_timer_parent_gameobject", timer);
+		set(unlocked_window, "m_timer_textmesh", placeholder("m_timer_textmesh", timer.transform).AddComponent<TextMesh>());
+		var spawn_now = placeholder("m_spawn_now_button_setup_parent_gameobject", unlocked.transform);
+		set(unlocked_window, "m_spawn_now_button_setup_parent_gameobject", spawn_now);
+		set(unlocked_window, "m_yes_button_collider", placeholder("m_yes_button_collider", spawn_now.transform));
+		// A landing ride piece kicks the prizes near it toward the front edge.
+		point("ExplodeTargetForTrinkets", new Vector3(0f, 0.2f, State.in_bounds_min_z));
 
 		var boards = new PuzzleBoard[PUZZLE_BOARDS.Length];
 		for (int b = 0; b < boards.Length; b++)
@@ -80,6 +90,7 @@ public static partial class MainScene
 				prize.tag = "Puzzle";
 				prize.AddComponent<Rigidbody>();
 				prize.AddComponent<BoxCollider>();
+				prize.AddComponent<DisplayTransformModifiers>();
 				set(piece, "m_my_prefab", prize);
 				board.m_puzzle_pieces.Add(piece);
 			}

@@ -28,11 +28,29 @@ public static partial class MainScene
 		set(get<InAppPurchasing>(), "m_iap_sale_popup_window", sale);
 		set(get<sGame>(), "m_out_of_coins_dialog", popup<PopupWindowOutOfCoins>("OutOfCoinsPopup", "m_close_button", "m_free_button", "m_buy_button"));
 
+		// The tutorial coin prompt: the code only hides it (a tap on it opens the shop), so it shows from the start.
+		var menus = get<Menus>();
+		menus.OBJ_TUTORIAL_COIN_PROMPT = placeholder("OBJ_TUTORIAL_COIN_PROMPT", menus.transform);
+		menus.OBJ_TUTORIAL_COIN_PROMPT.AddComponent<ArrowPrompt>();
+
 		// The debug menu: a popup list whose selections come back to it.
 		var debug = new GameObject("DebugMenu");
 		var list = debug.AddComponent<UIMultiPopupList>();
 		list.eventReceiver = debug;
 		set(debug.AddComponent<DebugMenu>(), "m_popup_list", list);
+	}
+
+	/// <summary>What the code shows by activating or scaling up starts as its own hide leaves it: the arrow prompts
+	/// hidden (but the tutorial coin prompt), the level-up and extra-regen messages hidden at their start size.</summary>
+	static void hidden_until_shown()
+	{
+		foreach (ArrowPrompt prompt in UnityEngine.Object.FindObjectsOfType(typeof(ArrowPrompt)))
+			if (prompt.gameObject != get<Menus>().OBJ_TUTORIAL_COIN_PROMPT) prompt.gameObject.SetActiveRecursively(false);
+		foreach (var message in new[] { get<Progression>().TRANS_LEVEL_UP, get<Progression>().TRANS_PLUS_1_REGEN })
+		{
+			message.localScale = new Vector3(0.1f, 0.1f, 0.1f);
+			message.gameObject.SetActive(false);
+		}
 	}
 
 	/// <summary>Levels 0 and 1: PreLoading, which loads the level it names, and Loading, which shows

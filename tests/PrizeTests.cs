@@ -99,7 +99,9 @@ public class PrizeTests
 	{
 		Play.start(prefs(null, join(counts(0, 1, 1, 1, 1), ("bears_cbonus", 1))));
 		int coins = State.player_coins;
-		Play.run("tap OBJ_B_PRIZES", "tap Bears_count_2");
+		Play.run("tap OBJ_B_PRIZES");
+		Assert.False(manager.OBJ_B_UPGRADE.activeSelf);
+		Play.run("tap Bears_count_2");
 		Assert.Contains("TEXT_LINE_3_TRADE_MESSAGE: Sell 1 Bear for 5 Coins.", Play.screen());
 		Assert.True(manager.OBJ_T_SELLING_WILL_LOCK.activeSelf);
 
@@ -141,14 +143,17 @@ public class PrizeTests
 		Assert.True(manager.OBJ_B_UPGRADE.activeSelf);
 		Play.run("tap OBJ_B_UPGRADE", "wait 1");
 		Assert.True(active("Tier_Upgrade_Popup(Clone)"));
-		Play.run("tap m_yes_button_collider", "wait 3");
+		Play.run("tap m_yes_button_collider", "wait 1.5");
+		Assert.Contains("TEXT_UNLOCKED: Tier 8 of 9 unlocked!", Play.screen());
+		Play.run("wait 1.5");
 		Play.no_exceptions();
 		Assert.Equal(0, State.get_dozer_dollars());
 		Assert.Equal(1, PlayerPrefs.GetInt("Set10::TierUnlock"));
 		Assert.Equal(9, manager.A_COLLECTION_SCRIPTS[CollectionsManager.CARS_INDEX].get_tier_limit());
 		Assert.Equal(8, PlayerPrefs.GetInt("cars_cbonus"));
 		Assert.Equal(8, State.cars_collection_bonus_index);
-		Assert.Contains("TEXT_UNLOCKED: Tier 8 of 9 unlocked!", Play.screen());
+		// The tier banner has gone, and its text with it.
+		Assert.DoesNotContain("TEXT_UNLOCKED", Play.screen());
 		Assert.False(manager.OBJ_B_UPGRADE.activeSelf);
 	}
 
@@ -157,9 +162,10 @@ public class PrizeTests
 	{
 		Play.start(prefs(null, join(counts(0, 6, 5, 6, 6), ("bears_cbonus", 5))));
 		Assert.False(State.is_dozer_dollars_unlocked());
-		Play.run("enter Pan_Player Bears_1(Clone)", "wait 3");
-		Play.no_exceptions();
+		Play.run("enter Pan_Player Bears_1(Clone)", "wait 1.5");
 		Assert.Contains("TEXT_UNLOCKED: Tier 6 of 6 unlocked!", Play.screen());
+		Play.run("wait 1.5");
+		Play.no_exceptions();
 		Assert.True(State.is_dozer_dollars_unlocked());
 		Assert.Equal(1, PlayerPrefs.GetInt("dozer_dollars_unlocked"));
 		Assert.True(State.menus_script.OBJ_B_GET_DD.activeSelf);

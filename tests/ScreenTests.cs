@@ -77,8 +77,9 @@ public class ScreenTests
 	[Fact]
 	public void options_volume_notifications_bonus_info_and_social_button()
 	{
-		Play.start(Play.prefs((A, 0)));
-		Assert.Equal(7, State.game_volume);
+		// A saved volume is applied at start.
+		Play.start(Play.prefs((A, 0), ("volume", 6)));
+		Assert.Equal(0.6f, State.sound_script.AUDIO_SOURCE.volume, 3);
 		Play.run("tap OBJ_B_MENU", "tap volume_3");
 		Assert.Equal(3, PlayerPrefs.GetInt("volume"));
 		Assert.Equal(3, State.game_volume);
@@ -126,6 +127,7 @@ public class ScreenTests
 		Assert.True(InAppPurchasing.get_sale_active());
 		Play.run("tap OBJ_TUTORIAL_COIN_PROMPT");
 		Assert.True(popup());
+		Assert.False(State.menus_script.OBJ_TUTORIAL_COIN_PROMPT);
 		Play.run("tap m_yes_button_collider", "wait 1");
 		Assert.Equal(ScreenType.Shop, screen());
 		Assert.False(popup());
