@@ -14,6 +14,12 @@ public static partial class MainScene
 		var cycle = new PlatformInt();
 		cycle.m_default = 10;
 		set(get<AdSystem>(), "m_internal_banner_cycle_time", cycle);
+		// The house banner, with a banner for three of the related games.
+		var banner = placeholder("m_banner", get<AdSystem>().transform);
+		var house = banner.AddComponent<InternalBanner>();
+		set(house, "m_banner_apps", new[] { URLData.AppType.HorseFrenzy, URLData.AppType.PrizeClaw, URLData.AppType.Paplinko });
+		set(house, "m_banner_sprite", banner.AddComponent<UISprite>());
+		set(get<AdSystem>(), "m_banner", banner);
 		var playhaven = new GameObject("PlayHavenManager");
 		playhaven.AddComponent<PlayHavenManager>();
 		set(get<AdSystem>(), "m_play_haven_manager_prefab", prefab(playhaven));

@@ -115,20 +115,27 @@ public class ServiceTests
 	[Fact]
 	public void banners_fall_back_to_the_house_banner_which_rotates_until_ads_are_removed()
 	{
-		Play.start();
+		string prefs = Play.start();
 		var ads = MainScene.get<AdSystem>();
 		var banner = (GameObject)MainScene.value(ads, "m_banner");
 		Assert.Contains("AdMob: createBanner", Play.log.ToString());
 		Assert.NotEqual(1000f, banner.transform.localPosition.y); // no fill: the house banner shows
-		ads.internal_banner_setup(3);
+		// The scene's house banner holds three banners and shows the one the index names.
 		int first = ads.BannerIndexProperty.GetValue();
 		Play.run("wait 10.1");
 		Assert.Equal((first + 1) % 3, ads.BannerIndexProperty.GetValue());
+		Assert.Equal(((URLData.AppType)ads.BannerIndexProperty.GetValue()).ToString(), banner.GetComponent<UISprite>().spriteName);
 		ads.remove_ads_purchased();
 		Play.run("tap OBJ_B_IAP_OPEN_SHOP");
 		Assert.Equal(1000f, banner.transform.localPosition.y);
 		Play.run("wait 10.1");
 		Assert.Equal(-1, ads.BannerIndexProperty.GetValue());
+		// A saved purchase is replayed at the next start: no banner and no launch interstitial.
+		PlayerPrefs.SetInt(InAppPurchasing.REMOVE_ADS_PURCHASED_PLAYER_PREF_KEY, 1);
+		Play.run("quit");
+		Play.start(prefs);
+		Assert.Equal(1000f, ((GameObject)MainScene.value(MainScene.get<AdSystem>(), "m_banner")).transform.localPosition.y);
+		Assert.DoesNotContain("ContentRequest game_launch", Play.log.ToString());
 	}
 
 	[Fact]
@@ -238,13 +245,13 @@ public class ServiceTests
 		Assert.Contains("Internet Connection Required", Play.screen());
 		Play.run("tap OBJ_B_IAP_OPEN_SHOP", "tap OBJ_B_PRIVACY_POLICY");
 		Assert.DoesNotContain("OpenURL", Play.log.ToString());
-		State.ad_system_script.internal_banner_button_hit("market://details?id=x");
+		Play.run("click m_banner");
 		Assert.DoesNotContain("openMarket", Play.log.ToString());
 
 		Play.run("online", "tap OBJ_B_PRIVACY_POLICY");
 		Assert.Contains("OpenURL: " + URLData.PrivacyPolicyURL, Play.log.ToString());
-		State.ad_system_script.internal_banner_button_hit("market://details?id=x");
-		Assert.Contains("UtilityTools: openMarket market://details?id=x", Play.log.ToString());
+		Play.run("click m_banner");
+		Assert.Contains("UtilityTools: openMarket " + URLData.get_app_url((URLData.AppType)State.ad_system_script.BannerIndexProperty.GetValue()), Play.log.ToString());
 		Play.run("tap OBJ_B_IAP_BACK", "tap B_MoreGames");
 		Assert.Contains("PlayHaven: ContentRequest " + AppIDs.PlayHavenMoreGamesContentID01, Play.log.ToString());
 		Assert.False(AdSystem.is_interstitial_active());
