@@ -16,9 +16,8 @@ public static partial class MainScene
 		set(get<AdSystem>(), "m_internal_banner_cycle_time", cycle);
 		// The house banner, with a banner for three of the related games.
 		var banner = placeholder("m_banner", get<AdSystem>().transform);
-		var house = banner.AddComponent<InternalBanner>();
-		set(house, "m_banner_apps", new[] { URLData.AppType.HorseFrenzy, URLData.AppType.PrizeClaw, URLData.AppType.Paplinko });
-		set(house, "m_banner_sprite", banner.AddComponent<UISprite>());
+		banner.AddComponent<TextMesh>();
+		banner.AddComponent<HouseBanner>().apps = new[] { URLData.AppType.HorseFrenzy, URLData.AppType.PrizeClaw, URLData.AppType.Paplinko };
 		set(get<AdSystem>(), "m_banner", banner);
 		var playhaven = new GameObject("PlayHavenManager");
 		playhaven.AddComponent<PlayHavenManager>();
@@ -61,5 +60,30 @@ public static partial class MainScene
 		set(n, "type", Enum.Parse(kind.GetField("type").FieldType, type));
 		set(n, "clampTimeRange", clamp);
 		return n;
+	}
+}
+
+/// <summary>The house banner as the scene set it up: at start it tells the ad system how many banners it holds; it
+/// shows (by name) the one that the ad system's banner index names, none for the removed-ads index; a click on it
+/// opens that game's store page through the ad system.</summary>
+public class HouseBanner : MonoBehaviour
+{
+	public URLData.AppType[] apps;
+
+	int index { get { return State.ad_system_script.BannerIndexProperty.GetValue(); } }
+
+	void Start()
+	{
+		State.ad_system_script.BannerIndexProperty.OnChange += show;
+		State.ad_system_script.internal_banner_setup(apps.Length);
+		show();
+	}
+
+	void show() { GetComponent<TextMesh>().text = index >= 0 && index < apps.Length ? apps[index].ToString() : string.Empty; }
+
+	void OnClick()
+	{
+		if (index >= 0 && index < apps.Length)
+			State.ad_system_script.internal_banner_button_hit(URLData.get_app_url(apps[index]));
 	}
 }

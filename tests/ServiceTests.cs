@@ -124,7 +124,7 @@ public class ServiceTests
 		int first = ads.BannerIndexProperty.GetValue();
 		Play.run("wait 10.1");
 		Assert.Equal((first + 1) % 3, ads.BannerIndexProperty.GetValue());
-		Assert.Equal(((URLData.AppType)ads.BannerIndexProperty.GetValue()).ToString(), banner.GetComponent<UISprite>().spriteName);
+		Assert.Contains("m_banner: " + (URLData.AppType)ads.BannerIndexProperty.GetValue(), Play.screen());
 		ads.remove_ads_purchased();
 		Play.run("tap OBJ_B_IAP_OPEN_SHOP");
 		Assert.Equal(1000f, banner.transform.localPosition.y);
