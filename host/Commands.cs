@@ -38,13 +38,24 @@ public static class Commands
 				break;
 			case "key": Engine.key_up((KeyCode)Enum.Parse(typeof(KeyCode), words[1])); frames(1); break;
 			case "shake": Engine.shake(new Vector3(3f, 3f, 3f)); frames(1); break;
-			case "enter": Engine.trigger_enter(find(words[1]), find(words[2])); frames(1); break;
-			case "collide": Engine.collide(find(words[1]), find(words[2])); frames(1); break;
+			case "enter":
+			case "collide":
+				GameObject a = find(words[1]), b = find(words[2]);
+				if (a != null && b != null)
+				{
+					if (words[0] == "enter") Engine.trigger_enter(a, b);
+					else Engine.collide(a, b);
+				}
+				frames(1);
+				break;
 			case "click":
 				var button = find(string.Join(" ", words, 1, words.Length - 1));
-				button.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-				button.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-				button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				if (button != null)
+				{
+					button.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+					button.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+					button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+				}
 				frames(1);
 				break;
 			case "pause": Engine.pause(true); PlayerPrefs.Save(); break;
