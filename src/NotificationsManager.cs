@@ -357,6 +357,9 @@ public class NotificationsManager : MonoBehaviour
 			if( m_notifications[i].type == NotificationType.MaxRegen ) 
 			{
 				ManagedNotification max_regen_notification = m_notifications[i];
+				// the scene's own offset and text, put back once scheduled so the next pause starts from them
+				string time_offset = max_regen_notification.timeOffset;
+				string[] alert_bodies = Array.ConvertAll( max_regen_notification.parameters, parameters => parameters.alertBody );
 
 				for( int j = 0; j < max_regen_notification.parameters.Length; ++j )
 				{
@@ -375,6 +378,11 @@ public class NotificationsManager : MonoBehaviour
 				}
 				
 				schedule_notification( max_regen_notification, false );
+				max_regen_notification.timeOffset = time_offset;
+				for( int j = 0; j < alert_bodies.Length; ++j )
+				{
+					max_regen_notification.parameters[j].alertBody = alert_bodies[j];
+				}
 			}
 		}
 	}

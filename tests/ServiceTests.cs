@@ -213,6 +213,20 @@ public class ServiceTests
 	}
 
 	[Fact]
+	public void each_pause_schedules_the_max_regen_notification_from_the_scenes_offset_and_text()
+	{
+		Play.start(Play.prefs(("case_study_StartingCoins", 1), ("case_study_LevelBonusRegenLimit", 0), ("case_study_OfflineRegen", 0), ("current_xp", 300)));
+		foreach (var bound in new[] { "minimum", "maximum" }) foreach (var days in new[] { "weekday", "weekend" })
+			MainScene.set(MainScene.get<NotificationsManager>(), "m_" + bound + "_notification_time_" + days, bound == "minimum" ? "00:00:00" : "23:59:59");
+		Play.run("tap Drop_Zone", "wait 1", "pause", "resume");
+		State.progression_script.Add_XP((int)Math.Ceiling(Progression.level_req - State.progression_script.get_current_xp()), false);
+		Play.run("wait 2", "pause");
+		var n = LocalNotificationsAndroid.scheduled.Find(s => s.alertBody.StartsWith("You have"));
+		Assert.Equal("You have 46 coins!", n.alertBody);
+		Assert.Equal(DateTime.Now.AddMinutes(60 + (46 - State.player_coins) * 9), n.fireDate, TimeSpan.FromSeconds(5));
+	}
+
+	[Fact]
 	public void the_ping_raises_connection_events_and_the_ads_react()
 	{
 		Play.start();
