@@ -45,12 +45,21 @@ public static partial class MainScene
 		button("close_button", view.root, social.gameObject, "hide_panel");
 		string[] modes = { "inbox", "invite", "gifting", "leaderboard" };
 		view.pages = new GameObject[modes.Length];
+		var grows = new UITweenScaleToggle[modes.Length];
 		for (int i = 0; i < modes.Length; i++)
 		{
 			var tab = button("tab_" + modes[i], view.logged_in, social.gameObject, "set_mode_" + modes[i]);
 			tab.GetComponent<SocialButton>().on_press = true;
+			set(grows[i] = tab.AddComponent<UITweenScaleToggle>(), "m_target_scale", new Vector3(1.2f, 1.2f, 1f));
 			if (i == 0) set(social, "m_first_tab_to_activate", tab);
 			view.pages[i] = placeholder("page_" + modes[i], view.logged_in.transform);
+		}
+		// A pressed tab grows and the others shrink back.
+		foreach (var grow in grows)
+		{
+			var toggle = grow.gameObject.AddComponent<UIButtonTweenScaleToggle>();
+			set(toggle, "m_objects_to_scale", new[] { grow });
+			set(toggle, "m_objects_to_unscale", Array.FindAll(grows, other => other != grow));
 		}
 		view.subtitle = placeholder("inbox_subtitle", view.pages[0].transform).AddComponent<TextMesh>();
 		rows("InboxComponents", "inbox_row", placeholder("inbox_list", view.pages[0].transform), 1, 5, false);

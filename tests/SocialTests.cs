@@ -67,6 +67,20 @@ public class SocialTests
 	}
 
 	[Fact]
+	public void a_pressed_tab_grows_over_its_duration_and_shrinks_back_when_another_is_pressed()
+	{
+		start(three);
+		login();
+		var invite = Commands.find("tab_invite").transform;
+		Play.run("click tab_invite");
+		Assert.InRange(invite.localScale.x, 1.01f, 1.19f);
+		Play.run("wait 0.2");
+		Assert.Equal(1.2f, invite.localScale.x, 3);
+		Play.run("click tab_inbox", "wait 0.2");
+		Assert.Equal(1f, invite.localScale.x, 3);
+	}
+
+	[Fact]
 	public void resume_fetches_the_graph_again_and_gifts_waiting_open_the_panel_after_the_welcome_screen()
 	{
 		start(three, GIFT);
