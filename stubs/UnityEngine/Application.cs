@@ -44,7 +44,6 @@ namespace UnityEngine
 	{
 		public static int width { get { return 800; } }
 		public static int height { get { return 1280; } }
-		public static float dpi { get { return 320f; } }
 	}
 
 	public static class SystemInfo

@@ -4,23 +4,14 @@ using System;
 
 namespace UnityEngine
 {
-	public class AudioClip : Object
-	{
-		public float length { get { return 0f; } }
-	}
+	public class AudioClip : Object { }
 
 	public class AudioSource : Behaviour
 	{
-		public AudioClip clip { get; set; }
 		public float volume { get; set; } = 1f;
-		public bool loop { get; set; }
-		public bool isPlaying { get { return false; } }
 
-		public void Play() { }
 		public void PlayOneShot(AudioClip clip) { }
 		public void PlayOneShot(AudioClip clip, float volumeScale) { }
-		public void Stop() { }
-		public void Pause() { }
 	}
 
 	public sealed class AudioListener : Behaviour

@@ -17,27 +17,18 @@ namespace UnityEngine
 		public Collider collider { get { return m_game_object.collider; } }
 		public Rigidbody rigidbody { get { return m_game_object.rigidbody; } }
 		public ParticleEmitter particleEmitter { get { return m_game_object.particleEmitter; } }
-		public AudioSource audio { get { return m_game_object.audio; } }
-		public Camera camera { get { return m_game_object.camera; } }
 
 		public T GetComponent<T>() { return m_game_object.GetComponent<T>(); }
 		public Component GetComponent(Type type) { return m_game_object.GetComponent(type); }
 		public Component GetComponent(string type) { return m_game_object.GetComponent(type); }
 		public T[] GetComponents<T>() { return m_game_object.GetComponents<T>(); }
-		public Component[] GetComponents(Type type) { return m_game_object.GetComponents(type); }
 		public T GetComponentInChildren<T>(bool includeInactive = false) { return m_game_object.GetComponentInChildren<T>(includeInactive); }
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) { return m_game_object.GetComponentInChildren(type, includeInactive); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return m_game_object.GetComponentsInChildren<T>(includeInactive); }
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return m_game_object.GetComponentsInChildren(type, includeInactive); }
 
 		public void SendMessage(string methodName) { m_game_object.SendMessage(methodName); }
 		public void SendMessage(string methodName, object value) { m_game_object.SendMessage(methodName, value); }
 		public void SendMessage(string methodName, SendMessageOptions options) { m_game_object.SendMessage(methodName, options); }
 		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_game_object.SendMessage(methodName, value, options); }
-		public void BroadcastMessage(string methodName) { m_game_object.BroadcastMessage(methodName); }
-		public void BroadcastMessage(string methodName, object parameter) { m_game_object.BroadcastMessage(methodName, parameter); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_game_object.BroadcastMessage(methodName, options); }
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_game_object.BroadcastMessage(methodName, parameter, options); }
 	}
 
 	public class Behaviour : Component

@@ -58,8 +58,6 @@ namespace UnityEngine
 		public Collider collider { get { return GetComponent<Collider>(); } }
 		public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
 		public ParticleEmitter particleEmitter { get { return GetComponent<ParticleEmitter>(); } }
-		public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-		public Camera camera { get { return GetComponent<Camera>(); } }
 
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
@@ -83,23 +81,13 @@ namespace UnityEngine
 
 		public T[] GetComponents<T>() { return collect<T>(false, false); }
 
-		public Component[] GetComponents(Type type) { return (Component[])collect(type, false, false); }
-
 		public T GetComponentInChildren<T>(bool includeInactive = false)
 		{
 			var found = collect<T>(true, includeInactive);
 			return found.Length > 0 ? found[0] : default(T);
 		}
 
-		public Component GetComponentInChildren(Type type, bool includeInactive = false)
-		{
-			var found = collect(type, true, includeInactive);
-			return found.Length > 0 ? (Component)found.GetValue(0) : null;
-		}
-
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) { return collect<T>(true, includeInactive); }
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) { return (Component[])collect(type, true, includeInactive); }
 
 		T[] collect<T>(bool children, bool include_inactive) { return (T[])collect(typeof(T), children, include_inactive); }
 
@@ -126,19 +114,6 @@ namespace UnityEngine
 		{
 			if (!Messages.to_object(this, methodName, value, true) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-		public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			bool found = false;
-			foreach (var go in Scene.subtree(this))
-				found |= Messages.to_object(go, methodName, parameter, true);
-			if (!found && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 		}
 
 		/// <summary>The first active object with the name; a name with '/' is a path ("/Root/Child" from a root).</summary>

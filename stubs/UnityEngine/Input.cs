@@ -28,8 +28,6 @@ namespace UnityEngine
 		public static Touch GetTouch(int index) { return touches[index]; }
 		public static Vector3 acceleration { get { return s_acceleration; } }
 		public static bool GetKeyUp(KeyCode key) { return s_keys_up.Contains(key); }
-		public static bool GetKeyDown(KeyCode key) { return false; }
-		public static bool GetKey(KeyCode key) { return false; }
 
 		/// <summary>The end of a frame: the touch, key releases and shake it delivered are over.</summary>
 		internal static void clear()

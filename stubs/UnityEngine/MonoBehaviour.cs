@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine's MonoBehaviour, coroutines and yield instructions (the engine is not
-// available here): StartCoroutine/StopCoroutine, Invoke/InvokeRepeating and print. The frame loop in
+// available here): StartCoroutine, StopAllCoroutines, Invoke and InvokeRepeating. The frame loop in
 // Scene.cs steps them.
 using System;
 using System.Collections;
@@ -22,8 +22,6 @@ namespace UnityEngine
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;
-		internal string m_method;
-		internal IEnumerator m_root;
 		internal Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal object m_wait;
 		internal int m_frame;
@@ -36,9 +34,7 @@ namespace UnityEngine
 		[NonSerialized] internal bool m_awake;
 		[NonSerialized] internal bool m_started;
 
-		public static void print(object message) { Debug.Log(message); }
-
-		public Coroutine StartCoroutine(IEnumerator routine) { return start(routine, null); }
+		public Coroutine StartCoroutine(IEnumerator routine) { return start(routine); }
 
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 
@@ -51,36 +47,22 @@ namespace UnityEngine
 				return null;
 			}
 			var e = m.Invoke(this, m.GetParameters().Length == 0 ? null : new object[] { value }) as IEnumerator;
-			return e == null ? null : start(e, methodName);
+			return e == null ? null : start(e);
 		}
 
-		Coroutine start(IEnumerator routine, string method)
+		Coroutine start(IEnumerator routine)
 		{
 			if (!m_game_object.activeInHierarchy)
 			{
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine { m_owner = this, m_method = method, m_root = routine };
+			var c = new Coroutine { m_owner = this };
 			c.m_stack.Push(routine);
 			Scene.coroutines.Add(c);
 			Scene.step(c);
 			return c;
 		}
-
-		public void StopCoroutine(string methodName)
-		{
-			foreach (var c in Scene.coroutines)
-				if (ReferenceEquals(c.m_owner, this) && c.m_method == methodName) c.m_done = true;
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (var c in Scene.coroutines)
-				if (ReferenceEquals(c.m_owner, this) && c.m_root == routine) c.m_done = true;
-		}
-
-		public void StopCoroutine(Coroutine routine) { if (routine != null) routine.m_done = true; }
 
 		public void StopAllCoroutines()
 		{
@@ -94,13 +76,5 @@ namespace UnityEngine
 		{
 			Scene.invokes.Add(new Scene.Invocation { owner = this, method = methodName, time = Time.time + time, repeat = repeatRate });
 		}
-
-		public void CancelInvoke() { Scene.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
-
-		public void CancelInvoke(string methodName) { Scene.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-
-		public bool IsInvoking() { return Scene.invokes.Exists(i => ReferenceEquals(i.owner, this)); }
-
-		public bool IsInvoking(string methodName) { return Scene.invokes.Exists(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
 	}
 }

@@ -51,8 +51,6 @@ namespace UnityEngine
 
 		public static void Destroy(Object obj, float t) { Scene.destroy(obj, t); }
 
-		public static void DestroyImmediate(Object obj) { Scene.destroy_now(obj, true); }
-
 		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object FindObjectOfType(Type type)

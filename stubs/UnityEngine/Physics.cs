@@ -73,32 +73,16 @@ namespace UnityEngine
 		public float mass { get; set; } = 1f;
 		public float drag { get; set; }
 		public float angularDrag { get; set; } = 0.05f;
-		public bool useGravity { get; set; } = true;
-		public bool isKinematic { get; set; }
 		public bool freezeRotation { get; set; }
 		public bool useConeFriction { get; set; }
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 
 		public void MovePosition(Vector3 position) { transform.position = position; }
 
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
 		public void AddForce(float x, float y, float z) { AddForce(new Vector3(x, y, z), ForceMode.Force); }
-		public void AddForce(Vector3 force, ForceMode mode) { if (!isKinematic) velocity += change(force, mode); }
-		public void AddTorque(Vector3 torque) { AddTorque(torque, ForceMode.Force); }
+		public void AddForce(Vector3 force, ForceMode mode) { velocity += change(force, mode); }
 		public void AddTorque(float x, float y, float z) { AddTorque(new Vector3(x, y, z), ForceMode.Force); }
-		public void AddTorque(Vector3 torque, ForceMode mode) { if (!isKinematic) angularVelocity += change(torque, mode); }
-
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force); }
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier) { AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force); }
-
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
-		{
-			var d = transform.position - (explosionPosition - Vector3.up * upwardsModifier);
-			float dist = d.magnitude;
-			if (explosionRadius > 0f && dist > explosionRadius) return;
-			float falloff = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
-			AddForce(d.normalized * explosionForce * falloff, mode);
-		}
+		public void AddTorque(Vector3 torque, ForceMode mode) { angularVelocity += change(torque, mode); }
 
 		/// <summary>The velocity change a force makes over one fixed step.</summary>
 		Vector3 change(Vector3 f, ForceMode mode)
@@ -137,7 +121,6 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
 	}
 

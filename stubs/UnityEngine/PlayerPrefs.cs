@@ -24,7 +24,6 @@ namespace UnityEngine
 		public static string GetString(string key, string defaultValue) { return get(key, defaultValue); }
 		public static bool HasKey(string key) { return s_values.ContainsKey(key); }
 		public static void DeleteKey(string key) { s_values.Remove(key); }
-		public static void DeleteAll() { s_values.Clear(); }
 
 		static T get<T>(string key, T otherwise) { object v; return s_values.TryGetValue(key, out v) && v is T ? (T)v : otherwise; }
 

@@ -41,10 +41,7 @@ namespace UnityEngine
 
 	public class MeshFilter : Component { }
 
-	public class Shader : Object
-	{
-		public static Shader Find(string name) { return new Shader { m_name = name }; }
-	}
+	public class Shader : Object { }
 
 	public class Material : Object
 	{
@@ -66,14 +63,11 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return get("_MainTex_Offset", Vector2.zero); } set { m_values["_MainTex_Offset"] = value; } }
-		public Vector2 mainTextureScale { get { return get("_MainTex_Scale", Vector2.one); } set { m_values["_MainTex_Scale"] = value; } }
 
 		public void SetColor(string propertyName, Color color) { m_values[propertyName] = color; }
 		public Color GetColor(string propertyName) { return get(propertyName, Color.white); }
 		public void SetTexture(string propertyName, Texture texture) { m_values[propertyName] = texture; }
 		public Texture GetTexture(string propertyName) { return get<Texture>(propertyName, null); }
-		public void SetFloat(string propertyName, float value) { m_values[propertyName] = value; }
-		public float GetFloat(string propertyName) { return get(propertyName, 0f); }
 
 		T get<T>(string key, T otherwise) { object v; return m_values.TryGetValue(key, out v) && v is T ? (T)v : otherwise; }
 	}
@@ -100,37 +94,6 @@ namespace UnityEngine
 		}
 
 		public TextureFormat format { get; private set; }
-
-		/// <summary>Takes the size from PNG or JPEG data. Anything else is no image: false, and the
-		/// texture becomes the engine's 8x8 error picture.</summary>
-		public bool LoadImage(byte[] data)
-		{
-			int w = 0, h = 0;
-			if (data != null && data.Length > 24 && data[0] == 0x89 && data[1] == 'P' && data[2] == 'N' && data[3] == 'G')
-			{
-				w = (data[16] << 24) | (data[17] << 16) | (data[18] << 8) | data[19];
-				h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
-			}
-			else if (data != null && data.Length > 4 && data[0] == 0xFF && data[1] == 0xD8)
-			{
-				for (int i = 2; i + 8 < data.Length; )
-				{
-					if (data[i] != 0xFF) break;
-					int marker = data[i + 1];
-					if (marker >= 0xC0 && marker <= 0xC3)
-					{
-						h = (data[i + 5] << 8) | data[i + 6];
-						w = (data[i + 7] << 8) | data[i + 8];
-						break;
-					}
-					i += 2 + ((data[i + 2] << 8) | data[i + 3]);
-				}
-			}
-			bool ok = w > 0 && h > 0;
-			m_width = ok ? w : 8;
-			m_height = ok ? h : 8;
-			return ok;
-		}
 	}
 
 	public class TextMesh : Component
@@ -164,10 +127,5 @@ namespace UnityEngine
 		public float minEmission { get; set; }
 		public float maxEmission { get; set; }
 		public bool useWorldSpace { get; set; }
-		public int particleCount { get; private set; }
-
-		public void Emit() { particleCount += (int)((minEmission + maxEmission) * 0.5f); }
-		public void Emit(int count) { particleCount += count; }
-		public void ClearParticles() { particleCount = 0; }
 	}
 }

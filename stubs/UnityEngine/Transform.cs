@@ -6,8 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum Space { World = 0, Self = 1 }
-
 	public class Transform : Component, IEnumerable
 	{
 		[NonSerialized] internal Transform m_parent;
@@ -43,13 +41,9 @@ namespace UnityEngine
 		}
 
 		public Vector3 forward { get { return rotation * Vector3.forward; } }
-		public Vector3 up { get { return rotation * Vector3.up; } }
-		public Vector3 right { get { return rotation * Vector3.right; } }
 
 		/// <summary>Setting it keeps the world position, rotation and scale, as the engine does.</summary>
 		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
-
-		public void SetParent(Transform parent) { SetParent(parent, true); }
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
@@ -72,10 +66,6 @@ namespace UnityEngine
 
 		static float div(float a, float b) { return b == 0f ? 0f : a / b; }
 
-		public Transform root { get { var t = this; while ((object)t.m_parent != null) t = t.m_parent; return t; } }
-		public int childCount { get { return m_children.Count; } }
-		public Transform GetChild(int index) { return m_children[index]; }
-
 		/// <summary>A child by name, or a path of names separated by '/'; inactive children are found too.</summary>
 		public Transform Find(string name)
 		{
@@ -90,23 +80,7 @@ namespace UnityEngine
 
 		public IEnumerator GetEnumerator() { return m_children.ToArray().GetEnumerator(); }
 
-		public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles, Space.Self); }
-		public void Rotate(float xAngle, float yAngle, float zAngle) { Rotate(new Vector3(xAngle, yAngle, zAngle), Space.Self); }
-		public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo) { Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo); }
-		public void Rotate(Vector3 eulerAngles, Space relativeTo) { turn(Quaternion.Euler(eulerAngles), relativeTo); }
-		public void Rotate(Vector3 axis, float angle) { Rotate(axis, angle, Space.Self); }
-		public void Rotate(Vector3 axis, float angle, Space relativeTo) { turn(Quaternion.AngleAxis(angle, axis), relativeTo); }
-
-		void turn(Quaternion q, Space relativeTo)
-		{
-			if (relativeTo == Space.Self) m_local_rotation = m_local_rotation * q;
-			else rotation = q * rotation;
-		}
-
-		public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
-		public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z), Space.Self); }
-		public void Translate(float x, float y, float z, Space relativeTo) { Translate(new Vector3(x, y, z), relativeTo); }
-		public void Translate(Vector3 translation, Space relativeTo) { position += relativeTo == Space.Self ? TransformDirection(translation) : translation; }
+		public void Rotate(float xAngle, float yAngle, float zAngle) { m_local_rotation = m_local_rotation * Quaternion.Euler(new Vector3(xAngle, yAngle, zAngle)); }
 
 		public Vector3 TransformPoint(Vector3 position)
 		{
@@ -114,15 +88,11 @@ namespace UnityEngine
 			return (object)m_parent == null ? v : m_parent.TransformPoint(v);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z) { return TransformPoint(new Vector3(x, y, z)); }
-
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			var v = (object)m_parent == null ? position : m_parent.InverseTransformPoint(position);
 			v = Quaternion.Inverse(m_local_rotation) * (v - m_local_position);
 			return new Vector3(div(v.x, m_local_scale.x), div(v.y, m_local_scale.y), div(v.z, m_local_scale.z));
 		}
-
-		public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
 	}
 }
