@@ -183,7 +183,7 @@ public class ScreenTests
 			Play.run("click DebugMenu", "click [RESOURCES]", "click +100 Coin", "click +50 Dozer$", "click [BACK]", "click [EFFECTS]", "click Coin Walls", "click [BACK]", "click [BACK]");
 			Assert.Equal(145, State.player_coins);
 			Assert.Equal(55, State.get_dozer_dollars());
-			Assert.False(((UIMultiPopupList)Object.FindObjectOfType(typeof(UIMultiPopupList))).isOpen);
+			Assert.Empty(Object.FindObjectsOfType(typeof(UIMultiPopupListItem)));
 		}
 		finally { Engine.development_build = false; }
 		Play.start(Play.prefs((A, 0)));

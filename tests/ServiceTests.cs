@@ -283,7 +283,6 @@ public class ServiceTests
 			Play.run("wait 6");
 		}
 		Assert.Contains("Etcetera: review dialog", Play.log.ToString());
-		EtceteraAndroidManager.press_review_button("remind_me_later");
 		Play.run("offline");
 		State.ad_system_script.show_rate_us_dialog();
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(Play.log.ToString(), "Etcetera"));

@@ -1,7 +1,7 @@
 // Stand-in for the local notifications plugin's LocalNotificationsAndroid and
 // LocalNotificationAndroid (the device's notification service is not rebuilt here). Notifications
-// are kept in memory: scheduled ones are listed in the log, received ones are those a test or the
-// host put in received.
+// are kept in memory: scheduled ones are listed in the log, received ones are those a test puts in
+// received.
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -14,8 +14,6 @@ public class UIMultiPopupList : MonoBehaviour
 	string mSelectedItem;
 	bool mIsOpen;
 
-	public bool isOpen { get { return mIsOpen; } }
-
 	public string selection
 	{
 		get { return mSelectedItem; }
