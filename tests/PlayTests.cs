@@ -273,13 +273,14 @@ public class PlayTests
 	public void the_plow_moves_back_and_forth_registering_combos_and_saving_the_field()
 	{
 		begin();
-		PlayerPrefs.DeleteKey("special_coins");
+		PlayerPrefs.DeleteKey("sp_coins_saved");
 		Play.run("tap Drop_Zone");
 		var plow = MainScene.get<Plow>();
 		var seen = new HashSet<PlowState>();
 		for (int i = 0; i < 150; i++) { Play.run("frames 1"); seen.Add(plow.CurrentState); Assert.InRange(plow.transform.position.z, 0.4f, 1.5f); }
 		Assert.Equal(2, seen.Count);
 		Assert.Equal(1, field<int>(State.coin_drop_tracker_script, "m_drop_combo_1"));
+		Assert.Equal(State.spawner_script.get_special_coins_in_game().Count, PlayerPrefs.GetInt("sp_coins_saved", -1));
 		Play.no_exceptions();
 	}
 

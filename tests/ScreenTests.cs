@@ -52,6 +52,7 @@ public class ScreenTests
 		Assert.Matches(@"TEXT_FULL_REGEN: You will have 45 Coins at \d+:\d\d (AM|PM)", Play.screen());
 		// Online the quit interstitial is asked for; its no-fill ends the app, as the countdown would.
 		Play.run("key Escape", "wait 6");
+		Assert.Contains("PlayHaven: ContentRequest " + AppIDs.PlayHavenInterstitialContentID04, Play.log.ToString());
 		Assert.True(Engine.quit_requested);
 
 		Play.start(Play.prefs((A, 0)));

@@ -154,15 +154,6 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void the_quit_interstitial_with_no_fill_ends_the_game()
-	{
-		Play.start();
-		Play.run("key Escape", "tap OBJ_B_EXIT_YES");
-		Assert.Contains("PlayHaven: ContentRequest " + AppIDs.PlayHavenInterstitialContentID04, Play.log.ToString());
-		Assert.True(Engine.quit_requested);
-	}
-
-	[Fact]
 	public void the_offer_wall_opens_and_tap_points_above_the_baseline_become_coins_once()
 	{
 		Play.start();

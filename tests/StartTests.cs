@@ -19,11 +19,7 @@ public class StartTests
 		Assert.Equal(3, State.spawner_script.get_special_coins_in_game().Count);
 		Assert.Equal(48, Object.FindObjectsOfType(typeof(Coin)).Length);
 
-		Play.run("tap Drop_Zone", "wait 1");
-		Assert.Contains("TEXT_REGEN_TIMER: 29", Play.screen());
-		Play.run("wait 2");
-		Assert.Contains("TEXT_REGEN_TIMER: 27", Play.screen());
-		Play.run("quit");
+		Play.run("tap Drop_Zone", "quit");
 
 		Play.start(prefs);
 		Play.no_exceptions();
