@@ -7,7 +7,7 @@ public class StartTests
 	[Fact]
 	public void first_run_starts_a_new_player_then_a_second_run_restores_the_saved_coins()
 	{
-		// Case A of the regen limit study: a limit of 45, so a spent coin regenerates.
+		// Case A of the regen limit study: a limit of 45.
 		string prefs = Play.start(Play.prefs(("case_study_LevelBonusRegenLimit", 0)));
 		Play.no_exceptions();
 		Assert.True(State.is_new_player);
