@@ -359,7 +359,7 @@ public class NotificationsManager : MonoBehaviour
 				ManagedNotification max_regen_notification = m_notifications[i];
 				// the scene's own offset and text, put back once scheduled so the next pause starts from them
 				string time_offset = max_regen_notification.timeOffset;
-				string[] alert_bodies = Array.ConvertAll( max_regen_notification.parameters, parameters => parameters.alertBody );
+				string[] alert_bodies = Array.ConvertAll( max_regen_notification.parameters, parameter => parameter.alertBody );
 
 				for( int j = 0; j < max_regen_notification.parameters.Length; ++j )
 				{
