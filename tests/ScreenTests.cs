@@ -52,6 +52,7 @@ public class ScreenTests
 		Assert.Matches(@"TEXT_FULL_REGEN: You will have 45 Coins at \d+:\d\d (AM|PM)", Play.screen());
 		// Online the quit interstitial is asked for; its no-fill ends the app, as the countdown would.
 		Play.run("key Escape", "wait 6");
+		Assert.Contains("PlayHaven: ContentRequest " + AppIDs.PlayHavenInterstitialContentID04, Play.log.ToString());
 		Assert.True(Engine.quit_requested);
 
 		Play.start(Play.prefs((A, 0)));
@@ -185,7 +186,7 @@ public class ScreenTests
 			Play.run("click DebugMenu", "click [RESOURCES]", "click +100 Coin", "click +50 Dozer$", "click [BACK]", "click [EFFECTS]", "click Coin Walls", "click [BACK]", "click [BACK]");
 			Assert.Equal(145, State.player_coins);
 			Assert.Equal(55, State.get_dozer_dollars());
-			Assert.False(((UIMultiPopupList)Object.FindObjectOfType(typeof(UIMultiPopupList))).isOpen);
+			Assert.Empty(Object.FindObjectsOfType(typeof(UIMultiPopupListItem)));
 		}
 		finally { Engine.development_build = false; }
 		Play.start(Play.prefs((A, 0)));

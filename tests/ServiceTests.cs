@@ -161,15 +161,6 @@ public class ServiceTests
 	}
 
 	[Fact]
-	public void the_quit_interstitial_with_no_fill_ends_the_game()
-	{
-		Play.start();
-		Play.run("key Escape", "tap OBJ_B_EXIT_YES");
-		Assert.Contains("PlayHaven: ContentRequest " + AppIDs.PlayHavenInterstitialContentID04, Play.log.ToString());
-		Assert.True(Engine.quit_requested);
-	}
-
-	[Fact]
 	public void the_offer_wall_opens_and_tap_points_above_the_baseline_become_coins_once()
 	{
 		Play.start();
@@ -217,6 +208,20 @@ public class ServiceTests
 		Assert.Equal(dollars + 1, State.get_dozer_dollars());
 		Assert.Empty(LocalNotificationsAndroid.received);
 		Assert.Contains("Flurry: NotificationTimed {Result=opened}", Play.log.ToString());
+	}
+
+	[Fact]
+	public void each_pause_schedules_the_max_regen_notification_from_the_scenes_offset_and_text()
+	{
+		Play.start(Play.prefs(("case_study_StartingCoins", 1), ("case_study_LevelBonusRegenLimit", 0), ("case_study_OfflineRegen", 0), ("current_xp", 300)));
+		foreach (var bound in new[] { "minimum", "maximum" }) foreach (var days in new[] { "weekday", "weekend" })
+			MainScene.set(MainScene.get<NotificationsManager>(), "m_" + bound + "_notification_time_" + days, bound == "minimum" ? "00:00:00" : "23:59:59");
+		Play.run("tap Drop_Zone", "wait 1", "pause", "resume");
+		State.progression_script.Add_XP((int)Math.Ceiling(Progression.level_req - State.progression_script.get_current_xp()), false);
+		Play.run("wait 2", "pause");
+		var n = LocalNotificationsAndroid.scheduled.Find(s => s.alertBody.StartsWith("You have"));
+		Assert.Equal("You have 46 coins!", n.alertBody);
+		Assert.Equal(DateTime.Now.AddMinutes(60 + (46 - State.player_coins) * 9), n.fireDate, TimeSpan.FromSeconds(5));
 	}
 
 	[Fact]
@@ -276,7 +281,6 @@ public class ServiceTests
 			Play.run("wait 6");
 		}
 		Assert.Contains("Etcetera: review dialog", Play.log.ToString());
-		EtceteraAndroidManager.press_review_button("remind_me_later");
 		Play.run("offline");
 		State.ad_system_script.show_rate_us_dialog();
 		Assert.Single(System.Text.RegularExpressions.Regex.Matches(Play.log.ToString(), "Etcetera"));

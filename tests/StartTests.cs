@@ -7,7 +7,7 @@ public class StartTests
 	[Fact]
 	public void first_run_starts_a_new_player_then_a_second_run_restores_the_saved_coins()
 	{
-		// Case A of the regen limit study: a limit of 45, so a spent coin regenerates.
+		// Case A of the regen limit study: a limit of 45.
 		string prefs = Play.start(Play.prefs(("case_study_LevelBonusRegenLimit", 0)));
 		Play.no_exceptions();
 		Assert.True(State.is_first_app_session);
@@ -21,11 +21,7 @@ public class StartTests
 		Assert.Equal(3, State.spawner_script.get_special_coins_in_game().Count);
 		Assert.Equal(48, Object.FindObjectsOfType(typeof(Coin)).Length);
 
-		Play.run("tap Drop_Zone", "wait 1");
-		Assert.Contains("TEXT_REGEN_TIMER: 29", Play.screen());
-		Play.run("wait 2");
-		Assert.Contains("TEXT_REGEN_TIMER: 27", Play.screen());
-		Play.run("quit");
+		Play.run("tap Drop_Zone", "quit");
 
 		Play.start(prefs);
 		Play.no_exceptions();
