@@ -25,7 +25,7 @@ public class StartTests
 
 		Play.start(prefs);
 		Play.no_exceptions();
-		Assert.False(State.is_new_player);
+		Assert.False(State.is_first_app_session);
 		Assert.Equal(44, State.player_coins);
 	}
 
