@@ -1,6 +1,6 @@
 // The start: does the engine's part for the game's scripts. Starts at the build's first level, which goes on
-// to the Main scene, runs the frames and reads one command a
-// line from standard input (see README.md) until the input ends or the game quits.
+// to the Main scene, runs the frames and reads one command a line from standard input (see README.md) until
+// the input ends or the game quits.
 using System;
 using UnityEngine;
 

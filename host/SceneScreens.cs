@@ -41,7 +41,7 @@ public static partial class MainScene
 	}
 
 	/// <summary>What the code shows by activating or scaling up starts as its own hide leaves it: the arrow prompts
-	/// hidden (but the tutorial coin prompt), the level-up and extra-regen messages hidden at their start size.</summary>
+	/// hidden (all but the tutorial coin prompt), the level-up and extra-regen messages hidden at their start size.</summary>
 	static void hidden_until_shown()
 	{
 		foreach (ArrowPrompt prompt in UnityEngine.Object.FindObjectsOfType(typeof(ArrowPrompt)))
