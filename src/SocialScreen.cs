@@ -684,8 +684,8 @@ public class SocialScreen : MonoBehaviour
 			if (gift_component == null)
 				continue;
 			
-			// Gift state is re-checked for visible rows only. Friends who become gifted are
-			// dropped from the selection so they are not sent to again.
+			// Gift state is re-checked for the visible rows. Friends who become gifted are
+			// dropped from the selection below, visible or not, so they are not sent to again.
 			gift_component.Gifted = !gift_manager.can_send_user_gift(gift_component.get_id());
 			
 			if (gift_component.Gifted)
@@ -694,6 +694,7 @@ public class SocialScreen : MonoBehaviour
 				gift_component.Selected = false;
 			}
 		}
+		m_gifting_selected_friend_ids.RemoveAll(id => !gift_manager.can_send_user_gift(id));
 		
 		GiftingAllSelected = are_all_selected_gifting();
 	}

@@ -1615,7 +1615,7 @@ public class Spawner : MonoBehaviour
 			// Find a coin that's not on the edge
 			if(Mathf.Abs(coin_to_convert.transform.position.x) > 0.75f)
 			{
-				coin_to_convert = find_coin_not_on_edge(random_index, false);
+				coin_to_convert = find_coin_not_on_edge(random_index, true);
 			}
 		}
 		else if(m_gold_coins_using_box_in_game.Count > 0)

@@ -152,6 +152,9 @@ public class PlayTests
 	public void the_third_bonus_slot_spawns_a_prize_and_a_chain_of_four_a_silver_coin()
 	{
 		begin(("got_triple-coin_once", 1));
+		// Most gold coins lie at the sides: a random pick there still converts a coin from the middle.
+		var gold = list("m_gold_coins_in_game");
+		for (int i = 0; i < gold.Count; i++) if (i % 10 != 5) gold[i].transform.position = new Vector3(0.8f, gold[i].transform.position.y, gold[i].transform.position.z);
 		int specials = State.spawner_script.get_special_coins_in_game().Count, prizes = State.collections_manager_script.a_obj_trinkets_in_play_area.Count;
 		for (int i = 0; i < 4; i++) enter("Pan_Player", last_gold());
 		Play.run("wait 1.1");

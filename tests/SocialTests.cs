@@ -160,6 +160,9 @@ public class SocialTests
 		Assert.True(social.GiftingAllSelected);
 		Play.run("click gift_all_button");
 		Assert.False(social.GiftComponents.GetItem(0).Selected);
+		// After a send no friend stays selected, also below the visible rows.
+		Play.run("click gift_all_button", "click gift_send_button", "frames 1");
+		Assert.Empty((System.Collections.Generic.List<string>)MainScene.value(social, "m_gifting_selected_friend_ids"));
 	}
 
 	[Fact]
