@@ -38,14 +38,29 @@ public static partial class MainScene
 		var list = debug.AddComponent<UIMultiPopupList>();
 		list.eventReceiver = debug;
 		set(debug.AddComponent<DebugMenu>(), "m_popup_list", list);
+
+		// The FPS counter that the debug menu toggles: the tagged DebugSystem and a label bound to it.
+		var debug_system = new GameObject("DebugSystem");
+		debug_system.tag = "DebugSystem";
+		var counter = debug_system.AddComponent<FPSCounterView>();
+		counter.system = debug_system.AddComponent<DebugSystem>();
+		counter.label = placeholder("fps_counter", debug_system.transform).AddComponent<TextMesh>();
 	}
 
 	/// <summary>What the code shows by activating or scaling up starts as its own hide leaves it: the arrow prompts
-	/// hidden (all but the tutorial coin prompt), the level-up and extra-regen messages hidden at their start size.</summary>
+	/// hidden (all but the tutorial coin prompt), the level-up and extra-regen messages hidden at their start size,
+	/// the resource bar and its texts, and the collected toasts.</summary>
 	static void hidden_until_shown()
 	{
 		foreach (ArrowPrompt prompt in UnityEngine.Object.FindObjectsOfType(typeof(ArrowPrompt)))
 			if (prompt.gameObject != get<Menus>().OBJ_TUTORIAL_COIN_PROMPT) prompt.gameObject.SetActiveRecursively(false);
+		foreach (var field in new[] { "resource_bar", "coin_amount_text", "dozer_dollars_amount_text" })
+		{
+			var part = value(get<DozerDollarsResourceBar>(), field);
+			(part as GameObject ?? ((Component)part).gameObject).SetActive(false);
+		}
+		foreach (var toast in new[] { "m_dozer_dollar_collected_popup", "m_puzzle_piece_collected_popup" })
+			((GameObject)value(get<PopupHelper>(), toast)).SetActiveRecursively(false);
 		foreach (var message in new[] { get<Progression>().TRANS_LEVEL_UP, get<Progression>().TRANS_PLUS_1_REGEN })
 		{
 			message.localScale = new Vector3(0.1f, 0.1f, 0.1f);
@@ -59,5 +74,25 @@ public static partial class MainScene
 	{
 		if (level == 0) set(new GameObject("PreLoading").AddComponent<PreLoading>(), "m_load_level_name", "Loading");
 		else set(new GameObject("Loading").AddComponent<Loading>(), "m_loading_text", placeholder("m_loading_text", null).AddComponent<TextMesh>());
+	}
+}
+
+/// <summary>The FPS label's binding: shown while DebugSystem.FPSCounterVisible, it reads FPSCount.</summary>
+public class FPSCounterView : MonoBehaviour
+{
+	public DebugSystem system;
+	public TextMesh label;
+
+	void Start()
+	{
+		system.FPSCounterVisibleProperty.OnChange += apply;
+		system.FPSCountProperty.OnChange += apply;
+		apply();
+	}
+
+	void apply()
+	{
+		label.gameObject.SetActive(system.FPSCounterVisible);
+		label.text = system.FPSCount.ToString();
 	}
 }

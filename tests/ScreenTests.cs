@@ -150,9 +150,11 @@ public class ScreenTests
 	public void dozer_dollar_shop_buys_through_billing_shows_the_bar_and_returns_to_the_screen_before()
 	{
 		Play.start(Play.prefs((A, 0)));
-		Play.run("wait 5", "tap OBJ_B_PRIZES", "tap OBJ_B_GET_DD");
+		Play.run("wait 5", "tap Drop_Zone");
+		Assert.DoesNotContain("coin_amount_text", Play.screen());
+		Play.run("tap OBJ_B_PRIZES", "tap OBJ_B_GET_DD");
 		string shown = Play.screen();
-		Assert.Contains("coin_amount_text: 45", shown);
+		Assert.Contains("coin_amount_text: 44", shown);
 		Assert.Contains("dozer_dollars_amount_text: 5", shown);
 		Play.run("tap dd_30_button");
 		Assert.Contains("IABAndroid: purchaseProduct", Play.log.ToString());
@@ -167,6 +169,7 @@ public class ScreenTests
 	{
 		Play.start(Play.prefs((A, 0)));
 		var toast = (GameObject)MainScene.value(State.popup_helper_script, "m_dozer_dollar_collected_popup");
+		Assert.False(toast.activeInHierarchy);
 		State.add_dozer_dollars(2, "test");
 		Play.run("frames 1");
 		Assert.True(toast.activeInHierarchy);
@@ -183,7 +186,13 @@ public class ScreenTests
 		try
 		{
 			Play.start(Play.prefs((A, 0)));
-			Play.run("click DebugMenu", "click [RESOURCES]", "click +100 Coin", "click +50 Dozer$", "click [BACK]", "click [EFFECTS]", "click Coin Walls", "click [BACK]", "click [BACK]");
+			Play.run("click DebugMenu", "click [RESOURCES]", "click +100 Coin", "click +50 Dozer$", "click [BACK]", "click [EFFECTS]", "click Coin Walls", "click [BACK]");
+			// The FPS counter: shown with the count after a toggle, hidden after a second one.
+			Play.run("click [SETTINGS]", "click Toggle FPS Counter", "wait 1");
+			Assert.Contains("fps_counter: 30", Play.screen());
+			Play.run("click Toggle FPS Counter");
+			Assert.DoesNotContain("fps_counter", Play.screen());
+			Play.run("click [BACK]", "click [BACK]");
 			Assert.Equal(145, State.player_coins);
 			Assert.Equal(55, State.get_dozer_dollars());
 			Assert.Empty(Object.FindObjectsOfType(typeof(UIMultiPopupListItem)));
