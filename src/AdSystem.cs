@@ -874,7 +874,7 @@ public class AdSystem : MonoBehaviour {
 				PlayHavenManager.instance.OnRewardGiven += State.pan_player_script.handle_playhaven_reward;
 			}
 		}else {
-			set_internal_ad_active(true); //turns on the input blocker if it was off while offline.
+			set_internal_ad_active(should_show_internal_banner_ads()); //turns on the input blocker if it was off while offline.
 		}
 	}
 		

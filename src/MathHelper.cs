@@ -32,9 +32,13 @@ public class MathHelper : MonoBehaviour
 		return ( ( index >= ( target_value - epsilon ) ) && ( index < ( target_value + epsilon ) ) );
 	}
 
+	/// <summary>
+	/// The band grows with the target (a millionth of it), so values that differ only by rounding
+	/// pass at any size.
+	/// </summary>
 	public static bool approximate( float index, float target_value )
 	{
-		return ( ( index >= ( target_value - float.Epsilon ) ) && ( index < ( target_value + float.Epsilon ) ) );
+		return approximate( index, target_value, Mathf.Max( Mathf.Abs( target_value ) * 0.000001f, EPSILON ) );
 	}
 
 	/// <summary>

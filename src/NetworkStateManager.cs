@@ -9,8 +9,8 @@ using UnityEngine;
 public class NetworkStateManager : MonoBehaviour
 {
     /// <summary>
-    /// Connected listeners fire only on a transition. Ping listeners fire once and are then
-    /// cleared.
+    /// Connected listeners fire only on a transition. Ping listeners are cleared and then fire
+    /// once, so a listener may ask for the next ping.
     /// </summary>
     private static System.Action<bool> s_connected_event;//( bool connected ) 
     private static System.Action<bool> s_ping_event;//( bool success ) 
@@ -77,8 +77,9 @@ public class NetworkStateManager : MonoBehaviour
 
             if (s_ping_event != null)
             {
-                s_ping_event( false );
+                System.Action<bool> ping_listeners = s_ping_event;
                 s_ping_event = null;
+                ping_listeners( false );
             }
         }
     }
@@ -107,8 +108,9 @@ public class NetworkStateManager : MonoBehaviour
                 
                 if (s_ping_event != null)
                 {
-                    s_ping_event( false );
+                    System.Action<bool> ping_listeners = s_ping_event;
                     s_ping_event = null;
+                    ping_listeners( false );
                 }
                 return;
             }
@@ -151,8 +153,9 @@ public class NetworkStateManager : MonoBehaviour
         {
             if (s_ping_event != null)
             {
-                s_ping_event( true );
+                System.Action<bool> ping_listeners = s_ping_event;
                 s_ping_event = null;
+                ping_listeners( true );
             }
             if (s_connected_event != null)
             {
@@ -164,8 +167,9 @@ public class NetworkStateManager : MonoBehaviour
         {
             if (s_ping_event != null)
             {
-                s_ping_event( false );
+                System.Action<bool> ping_listeners = s_ping_event;
                 s_ping_event = null;
+                ping_listeners( false );
             }
             if (s_connected_event != null)
             {

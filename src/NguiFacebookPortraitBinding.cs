@@ -80,8 +80,8 @@ public class NguiFacebookPortraitBinding : NguiBinding
 		
 		if (tex_id != null)
 		{
-			// The same id as last time skips the whole update, rescaling included. prev_id only
-			// changes when an id is present.
+			// The same id as last time skips the whole update, rescaling included. A null id clears
+			// prev_id, so an id that comes back after it is shown again.
 			if(String.Equals(tex_id, prev_id))
 			{
 				return;
@@ -90,6 +90,10 @@ public class NguiFacebookPortraitBinding : NguiBinding
 			WelveRio.FacebookFriend friend = WelveRio.get_friend_from_list(_user_id.GetValue());
 			texture = friend.picture;
 			prev_id = tex_id;
+		}
+		else
+		{
+			prev_id = string.Empty;
 		}
 
 		if (texture != null)

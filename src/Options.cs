@@ -184,7 +184,8 @@ public class Options : MonoBehaviour
 
 	public void Touching_Button(GameObject touched_object)
 	{
-		if (touched_object.tag == "volume")
+		// A finger over empty space reports no object.
+		if (touched_object != null && touched_object.tag == "volume")
 		{
 			Adjust_Volume(touched_object);
 		}
@@ -407,13 +408,14 @@ public class Options : MonoBehaviour
 	
 	private IEnumerator block_logout_requests_with_timeout_coroutine()
 	{
+		// Blocks first, so a tap while an earlier loop still runs is blocked too.
+		m_block_logout_requests = true;
+
 		// Only one timeout loop runs at a time; a new tap extends the existing deadline instead.
 		if (m_logout_request_timeout_coroutine_active == true)
 			yield break;
 		
 		m_logout_request_timeout_coroutine_active = true;
-		
-		m_block_logout_requests = true;
 
 		// The unblock time is checked every half second, so unblocking can be up to 0.5 s late.
 		while (m_unblock_logout_requests_time > Time.time)

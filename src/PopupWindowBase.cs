@@ -112,9 +112,9 @@ public class PopupWindowBase : MonoBehaviour
 	{
 		on_dismiss_start();
 
-		// An inactive popup cannot run coroutines, so hidden popups are destroyed directly. With
-		// animate-out on but no TransitionAnimation, nothing here destroys the popup.
-		if (m_animate_out && gameObject.active)
+		// An inactive popup cannot run coroutines, so hidden popups are destroyed directly, as are
+		// popups with no TransitionAnimation to animate out.
+		if (m_animate_out && gameObject.active && m_transition_animation)
 		{
 			if (m_transition_animation)
 			{

@@ -335,9 +335,8 @@ public class Progression : MonoBehaviour
 			level_req += level_req_early_addition;
 		}
 		
-		// Uses > while Add_XP uses >=, so XP exactly on a threshold loads one level lower than it
-		// was reached.
-		while (experience > level_req)
+		// Uses >= as Add_XP does, so XP exactly on a threshold loads the level it reached.
+		while (experience >= level_req)
 		{
 			m_previous_level_req = level_req;
 			

@@ -145,6 +145,12 @@ public class PuzzleScreen : MonoBehaviour
     
     private void on_touched_event(GameObject touched_object, Vector3 intersection_point, Vector2 touch_position, TouchPhase touch_phase)
     {
+        // Touches on other screens leave the closed puzzle list alone.
+        if (!this.enabled)
+        {
+            return;
+        }
+
         // sample positions to determine speed:
         m_position_frame_before_last = m_position_last_frame;
         m_position_last_frame = m_position_this_frame;

@@ -16,9 +16,13 @@ public class SessionManager : MonoBehaviour
 		{
 			if (s_instance == null)
 			{
-				// Creating a MonoBehaviour with new gives an instance without a GameObject, so
-				// Unity messages are never sent to it.
-				s_instance = new SessionManager();
+				// The scene's own, else one on a new GameObject, so pause, resume and quit
+				// messages reach it.
+				s_instance = (SessionManager)FindObjectOfType(typeof(SessionManager));
+				if (s_instance == null)
+				{
+					s_instance = new GameObject("SessionManager").AddComponent<SessionManager>();
+				}
 			}
 			return s_instance;
 		}

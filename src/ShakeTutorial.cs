@@ -19,6 +19,11 @@ public class ShakeTutorial : MonoBehaviour
 	{
 	}
 	
+	void OnDestroy ()
+	{
+		InputManager.on_game_object_touched_event -= on_touched_event;
+	}
+	
 	public void show_shake_tutorial ()
 	{
 		// Unset preference reads as 0, so a fresh install shows the tutorial.

@@ -76,10 +76,10 @@ public class TimeUtility
         if (PlayerPrefs.HasKey("logoff_month"))
         {
             // The old logoff record had no year, so the current year is assumed and then corrected
-            // below.
+            // below. A day past the month's end in this year (February 29) becomes its last day.
             System.DateTime logoff_time = new System.DateTime(System.DateTime.Now.Year,
                                                               PlayerPrefs.GetInt("logoff_month", System.DateTime.Now.Month),
-                                                              PlayerPrefs.GetInt("logoff_day", System.DateTime.Now.Day),
+                                                              Mathf.Min(PlayerPrefs.GetInt("logoff_day", System.DateTime.Now.Day), System.DateTime.DaysInMonth(System.DateTime.Now.Year, PlayerPrefs.GetInt("logoff_month", System.DateTime.Now.Month))),
                                                               PlayerPrefs.GetInt("logoff_hour", System.DateTime.Now.Hour),
                                                               PlayerPrefs.GetInt("logoff_minute", System.DateTime.Now.Minute),
                                                               System.DateTime.Now.Second);

@@ -79,13 +79,25 @@ public class WelveRio : MonoBehaviour {
 		init();
 	}
 
+	public void OnDestroy() {
+		if(s_instance == this) {
+			SessionManager.on_application_resume_event -= on_application_resume;
+		}
+	}
+
 	public static void init() {
+		// each handler is taken off first, so a second init does not add it twice
+		WelveRio.request_received_event -= process_invite_request;
 		WelveRio.request_received_event += process_invite_request;
 
+		FacebookManager.loginSucceededEvent -= call_login_succeeded_events;
 		FacebookManager.loginSucceededEvent += call_login_succeeded_events;
+		WelveRio.m_login_succeeded_event -= login_succeeded;
 		WelveRio.m_login_succeeded_event += login_succeeded;
 
+		FacebookManager.loggedOutEvent -= clear_friends;
 		FacebookManager.loggedOutEvent += clear_friends;
+		FacebookManager.accessTokenExtendedEvent -= access_token_extended_event;
 		FacebookManager.accessTokenExtendedEvent += access_token_extended_event;
         FacebookAndroid.init(AppIDs.FacebookAppId);
 		FacebookAndroid.extendAccessToken();
@@ -471,12 +483,14 @@ public class WelveRio : MonoBehaviour {
 							}
 						}
 						else {
+							// a failed download is asked for again below
 							m_pictures_to_load[n].attempts_remaining--;
+							m_pictures_to_load[n].www = null;
 						}
 					}
 					else {
+						// still downloading: it counts as an active request, not as a failed attempt
 						remaining_requests--;
-						m_pictures_to_load[n].attempts_remaining--;
 					}
 
 					if(m_pictures_to_load[n].attempts_remaining <= 0) {

@@ -302,6 +302,9 @@ public class PlayTests
 		Play.run("wait 3");
 		Assert.True(shown(State.progression_script, "S_PROMPT_LEVELING"));
 		Play.no_exceptions();
+		// XP saved exactly on a threshold loads the level that it reached.
+		begin(("current_xp", 220));
+		Assert.Equal(5, State.progression_script.get_current_level());
 	}
 
 	[Fact]

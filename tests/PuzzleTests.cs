@@ -239,6 +239,8 @@ public class PuzzleTests
 	public void the_puzzle_screen_scrolls_within_its_limits_and_springs_back()
 	{
 		Play.start(Play.prefs(("current_xp", 400)));
+		// A drag on Main leaves the closed list where it is.
+		Play.run("drag Drop_Zone -400");
 		open_puzzle_screen();
 		var list = State.puzzle_screen_script.transform;
 		Assert.Equal(0.5f, list.localPosition.y, 3);

@@ -85,6 +85,10 @@ public class ScreenTests
 		Assert.Equal(3, PlayerPrefs.GetInt("volume"));
 		Assert.Equal(3, State.game_volume);
 		Assert.Equal(0.3f, State.sound_script.AUDIO_SOURCE.volume, 3);
+		// A finger that moves over empty space (no object under it) changes nothing.
+		Play.run("drag nothing_here 40");
+		Play.no_exceptions();
+		Assert.Equal(3, State.game_volume);
 		Play.run("tap OBJ_S_NOTIFY");
 		Assert.Equal(0, PlayerPrefs.GetInt("notifications_enabled", 1));
 		Play.run("tap OBJ_S_NOTIFY");

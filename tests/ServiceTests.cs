@@ -130,6 +130,10 @@ public class ServiceTests
 		Assert.Equal(1000f, banner.transform.localPosition.y);
 		Play.run("wait 10.1");
 		Assert.Equal(-1, ads.BannerIndexProperty.GetValue());
+		// Losing the connection does not bring it back.
+		Play.run("offline", "pause", "resume", "wait 1");
+		Assert.False(NetworkStateManager.is_connected());
+		Assert.Equal(1000f, banner.transform.localPosition.y);
 		// A saved purchase is replayed at the next start: no banner and no launch interstitial.
 		PlayerPrefs.SetInt(InAppPurchasing.REMOVE_ADS_PURCHASED_PLAYER_PREF_KEY, 1);
 		Play.run("quit");

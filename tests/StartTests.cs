@@ -30,6 +30,17 @@ public class StartTests
 	}
 
 	[Fact]
+	public void an_update_turns_the_old_logoff_record_into_one_date_also_for_february_29()
+	{
+		Play.start(Play.prefs(("logoff_month", 2), ("logoff_day", 29), ("logoff_hour", 10), ("logoff_minute", 0)));
+		Play.no_exceptions();
+		Assert.False(PlayerPrefs.HasKey("logoff_month"));
+		System.DateTime logoff = TimeUtility.get_date_from_key("logoff_time", System.DateTime.MinValue);
+		Assert.Equal(2, logoff.Month);
+		Assert.Equal(System.DateTime.IsLeapYear(logoff.Year) ? 29 : 28, logoff.Day);
+	}
+
+	[Fact]
 	public void a_cold_start_after_time_away_goes_through_loading_and_gives_the_coins_for_it_once_with_the_welcome_screen()
 	{
 		string prefs = Play.start(Play.prefs(("case_study_LevelBonusRegenLimit", 0), ("case_study_OfflineRegen", 0)));
