@@ -21,6 +21,7 @@ public class	ArrowPrompt : MonoBehaviour {
 		// Each open prompt draws above earlier ones, e.g. the second prompt uses queue 150000 +
 		// 100*1 = 150100 and its text 150150.
 		int	render_queue_value = RENDER_QUEUE_START_DEPTH + RENDER_QUEUE_CIRCLE_DEPTH_STEP * s_num_active_prompts;
+		bool	was_active = is_active();
 		
 		gameObject.active = true;
 		
@@ -37,7 +38,10 @@ public class	ArrowPrompt : MonoBehaviour {
 		// Text is drawn one step above its body and arrow so it is never hidden behind them.
 		m_message.gameObject.renderer.material.renderQueue = render_queue_value + RENDER_QUEUE_TEXT_DEPTH_STEP;
 		
-		s_num_active_prompts++;
+		// Only a prompt that was hidden adds to the count.
+		if(!was_active) {
+			s_num_active_prompts++;
+		}
 	}
 	
 	public bool is_active() {
@@ -45,6 +49,7 @@ public class	ArrowPrompt : MonoBehaviour {
 	}
 	
 	public	void	hide(bool destroy) {
+		bool	was_active = is_active();
 		if(destroy) {
 			Destroy(gameObject);
 		}
@@ -52,9 +57,11 @@ public class	ArrowPrompt : MonoBehaviour {
 			gameObject.SetActiveRecursively(false);
 		}
 		
-		// Decremented on every hide, so hiding a prompt twice, or one never shown, pushes the
-		// count below the real number of prompts.
-		s_num_active_prompts--;
+		// Only a prompt that was showing leaves the count, so hiding twice, or hiding one never
+		// shown, changes nothing.
+		if(was_active) {
+			s_num_active_prompts--;
+		}
 	}
 	
 	public void	set_text(string message) {

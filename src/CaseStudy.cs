@@ -163,9 +163,9 @@ public class CaseStudy : MonoBehaviour
             if(are_case_study_conditions_met())
             {
                 generate_new_profile_case();
-                if(m_output_debug_data)
+                if(m_output_debug_data && m_my_case != null)
                     Debug.LogWarning(gameObject.name+": Generated Case > "+m_my_case.gameObject.name);
-                return true;
+                return m_my_case != null;
             }
             else
             {

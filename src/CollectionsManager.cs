@@ -1429,18 +1429,18 @@ public class CollectionsManager : MonoBehaviour
 			loaded_set = PlayerPrefs.GetInt("s_trink_set" + i, 0);
 			loaded_member = PlayerPrefs.GetInt("s_trink_member" + i, 0);
 			indices = new Vector2(loaded_set, loaded_member);
-			// The index pair is added before the range checks.
-			a_indices_trinkets_in_play_area.Add(indices);
 
-			
+			// An entry out of range is skipped, and its index pair is not added, so both lists
+			// stay at the same index.
 			if((loaded_set+1) > A_COLLECTION_SCRIPTS.Length)
-				return;
+				continue;
 			if(loaded_set < 0)
-				return;						
+				continue;						
 			if((loaded_member+1) > A_COLLECTION_SCRIPTS[loaded_set].A_TRINKET_PREFABS.Length)
-				return;
+				continue;
 			if(loaded_member < 0)
-				return;
+				continue;
+			a_indices_trinkets_in_play_area.Add(indices);
 			
 			GameObject load_object = A_COLLECTION_SCRIPTS[loaded_set].A_TRINKET_PREFABS[loaded_member];
 			

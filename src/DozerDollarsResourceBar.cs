@@ -93,9 +93,11 @@ public class DozerDollarsResourceBar : MonoBehaviour {
 	
 	private void set_coin_text(string text){
 		
-		// Four or fewer characters keep whatever scale was last set, since no branch restores the
-		// original.
-		if(text.Length == 5){
+		// Four or fewer characters use the original scale.
+		if(text.Length <= 4){
+			coin_amount_text.transform.localScale = m_original_coin_text_scale;
+		}
+		else if(text.Length == 5){
 			coin_amount_text.transform.localScale = m_original_coin_text_scale * 0.8f;
 		}
 		else if(text.Length == 6){
@@ -114,8 +116,11 @@ public class DozerDollarsResourceBar : MonoBehaviour {
 	private void set_DD_text(string text){
 		
 		// Scales from the coin text's original scale, so both texts share one base size; e.g. 1234
-		// gives 0.7 of it.
-		if(text.Length == 3){
+		// gives 0.7 of it, and one or two digits all of it.
+		if(text.Length <= 2){
+			dozer_dollars_amount_text.transform.localScale = m_original_coin_text_scale;
+		}
+		else if(text.Length == 3){
 			dozer_dollars_amount_text.transform.localScale = m_original_coin_text_scale * 0.9f;
 		}
 		else if(text.Length == 4){

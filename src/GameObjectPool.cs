@@ -159,8 +159,9 @@ public class GameObjectPool : MonoBehaviour
 	{ 
 		lock( m_pool_lock )
 		{
-			// Stops at the first null entry. That entry and everything below it stay in the pool.
-			while( m_pool.Count > 0 && m_pool.Peek() != null )
+			// Entries destroyed elsewhere, e.g. with their parent, are popped too; destroying them
+			// again does nothing.
+			while( m_pool.Count > 0 )
 			{
 				UnityEngine.Object.Destroy( m_pool.Pop() );
 			}

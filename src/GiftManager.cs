@@ -265,6 +265,14 @@ public class GiftManager
 			return;
 		}
 		
+		// a new day clears the count, also in a session that runs past midnight, and saves the
+		// next reset date with it
+		if (DateTime.Now > TimeUtility.get_date_from_key(RECEIVED_GIFTS_RESET_DATE_KEY, DateTime.MinValue))
+		{
+			m_gifts_received_in_interval = 0;
+			save_gift_received_data();
+		}
+		
 		// our gift request can be processed
 		if (table.ContainsKey(GIFT_REQUEST_TYPE_KEY) &&
 			table.ContainsKey(GIFT_REQUEST_AMOUNT_KEY) &&
@@ -424,6 +432,12 @@ public class GiftManager
 	
 	private void save_gift_received_data ()
 	{
+		// a count from before the saved reset date is not carried into the new day
+		if (DateTime.Now > TimeUtility.get_date_from_key(RECEIVED_GIFTS_RESET_DATE_KEY, DateTime.MinValue))
+		{
+			m_gifts_received_in_interval = 0;
+		}
+		
 		DateTime current_date_time = DateTime.Now;
 		DateTime next_day_start = new DateTime(current_date_time.Year, current_date_time.Month, current_date_time.Day).AddDays(GIFTS_INBOX_RESET_INTERVAL_IN_DAYS);
 		TimeUtility.save_date_with_key(RECEIVED_GIFTS_RESET_DATE_KEY, next_day_start);

@@ -139,7 +139,7 @@ public class NotificationsManager : MonoBehaviour
 		int startup_hour = PlayerPrefs.GetInt( PREF_STARTUP_HOUR, DateTime.Now.Hour );
 		int startup_minute = PlayerPrefs.GetInt( PREF_STARTUP_MINUTE, DateTime.Now.Minute );
 		
-		if( startup_day != DateTime.Now.Day || startup_month != DateTime.Now.Month )
+		if( !PlayerPrefs.HasKey( PREF_STARTUP_DAY ) || startup_day != DateTime.Now.Day || startup_month != DateTime.Now.Month )
 		{
 			m_startup_time = DateTime.Now;
 			PlayerPrefs.SetInt( PREF_STARTUP_YEAR, m_startup_time.Year );
@@ -335,6 +335,11 @@ public class NotificationsManager : MonoBehaviour
         catch( Exception e )
         {
         	Debug.Log( "Error setting notification fireDate: " + e.ToString() );
+        	// with no fire date there is nothing to schedule
+        	if( fireDate == DateTime.MinValue )
+        	{
+        		return;
+        	}
         }
         
         LocalNotificationsAndroid.ScheduleLocalNotification(

@@ -165,12 +165,12 @@ public class PuzzleManager : MonoBehaviour
 			
 			// if we spawn a regular puzzle piece, but are on the verge of spawning a ride_puzzle.
 			// Condition should spawn a puzzle piece the next time that requirements are met.
-			if( m_ride_puzzle_counter >= MAX_NUMBER_OF_PULLS_FOR_RIDE_PUZZLE )
+			if( m_ride_puzzle_counter >= m_ride_puzzle_counter_limit )
 			{
-				// A regular piece just used this drop. If the ride counter had already reached 20,
-				// it is pulled back to 15, so a ride piece needs at least 5 more counted pulls
-				// instead of firing on the very next one.
-				m_ride_puzzle_counter = MAX_NUMBER_OF_PULLS_FOR_RIDE_PUZZLE - 5;
+				// A regular piece just used this drop. If the ride counter had already reached its
+				// limit (20 at first), it is pulled back 5 below it, so a ride piece needs at least
+				// 5 more counted pulls instead of firing on the very next one.
+				m_ride_puzzle_counter = m_ride_puzzle_counter_limit - 5;
 			}
 			
 			m_puzzle_counter = 0;
@@ -179,8 +179,8 @@ public class PuzzleManager : MonoBehaviour
 		}
 
 		// check here if it we should spawn a ride ride
-		// this condition will be met after each MAX_NUMBER_OF_PULLS_FOR_RIDE_PULLS.
-		if( should_spawn_ride_puzzle_piece() && m_ride_puzzle_counter >= MAX_NUMBER_OF_PULLS_FOR_RIDE_PUZZLE )
+		// this condition will be met after each m_ride_puzzle_counter_limit pulls.
+		if( should_spawn_ride_puzzle_piece() && m_ride_puzzle_counter >= m_ride_puzzle_counter_limit )
 		{
 			// first check if m_puzzle_boards[RIDE_PUZZLE_INDEX] is unlocked and not complete.
 			// if it's unlocked and is not complete, then spawn that puzzle.
@@ -889,6 +889,8 @@ public class PuzzleManager : MonoBehaviour
 			
 				puzzle_trinket.m_board_id = board_pos;
 				puzzle_trinket.m_puzzle_id = puzzle_id;
+				puzzle_trinket.m_is_heavy_piece = m_puzzle_boards[board_pos].m_puzzle_pieces[puzzle_id].get_is_heavy_piece();
+				puzzle_trinket.m_is_ride_piece = m_puzzle_boards[board_pos].m_puzzle_pieces[puzzle_id].get_is_ride_piece();
 			
 				// spawn the puzzle, at its previously recorded position
 				Transform puzzle_transform = spawned_puzzle_piece.transform;

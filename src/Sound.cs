@@ -211,10 +211,8 @@ public class Sound : MonoBehaviour
 	
 	public void play_sfx_custom_volume (string name_string, float volume_scale)
 	{
-		// The source volume already scales one-shot clips, and it is multiplied in here too; for
-		// example a scale of 0.5 with a source volume of 0.8 becomes 0.4 before the source volume
-		// applies again.
-		volume_scale *= AUDIO_SOURCE.volume;
+		// The source volume already scales one-shot clips, so the scale is passed as it is; for
+		// example a scale of 0.5 with a source volume of 0.8 plays at 0.4.
 
 		// This method has no zero-volume check, and only these two names play; every other name is
 		// ignored.

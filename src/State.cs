@@ -457,12 +457,7 @@ public class State : MonoBehaviour
 
 		if (Platforms.platform == Platform.GOOGLE || Platforms.platform == Platform.FREE)
 		{	
-			// On Google and Free, drop_frequency_bonus_index is counted a second time here, on top
-			// of the count above.
-			if (drop_frequency_bonus_index > 0)
-			{
-				initial_bonuses_unlocked++;
-			}
+			// drop_frequency_bonus_index is counted once, above.
 			if (xp_bonus_index > 0)
 			{
 				initial_bonuses_unlocked++;

@@ -112,9 +112,8 @@ public class TutorialPopup : MonoBehaviour {
 					else if (n == 1)
 						m_got_single_drop_tip_once = 1;
 					
-					// The flag is saved as seen on every call here, even before the tip has been
-					// shown.
-					PlayerPrefs.SetInt("got_single-drop_tip_once", 1);
+					// The flag is saved as it stands, so a tip not yet shown is still due next session.
+					PlayerPrefs.SetInt("got_single-drop_tip_once", m_got_single_drop_tip_once);
 					
 					// The tip needs a net total of five counted drops.
 					if (numSingleDrops >= 5)

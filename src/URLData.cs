@@ -145,7 +145,7 @@ public class URLData : MonoBehaviour
     public static URLData get_instance()
     {
         if (s_instance == null)
-            s_instance = new URLData();
+            s_instance = new GameObject("URLData").AddComponent<URLData>();
 
         return s_instance;
     }
