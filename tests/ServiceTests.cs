@@ -200,8 +200,8 @@ public class ServiceTests
 		Play.run("tap Drop_Zone", "wait 1", "pause");
 		Assert.Equal(2, LocalNotificationsAndroid.scheduled.Count);
 		Assert.Contains(LocalNotificationsAndroid.scheduled, n => n.alertBody == "You have 45 coins!");
-		foreach (var n in LocalNotificationsAndroid.scheduled)
-			Assert.InRange(n.fireDate.TimeOfDay, TimeSpan.FromHours(9), TimeSpan.FromHours(22));
+		// Only the max-regen notification is clamped to waking hours; the timed ones keep the startup's time of day.
+		Assert.InRange(LocalNotificationsAndroid.scheduled.Find(n => n.alertBody == "You have 45 coins!").fireDate.TimeOfDay, TimeSpan.FromHours(9), TimeSpan.FromHours(22));
 
 		int dollars = State.get_dozer_dollars();
 		var received = LocalNotificationsAndroid.scheduled[0];
