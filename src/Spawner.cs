@@ -1204,7 +1204,7 @@ public class Spawner : MonoBehaviour
 				new_coin = spawn_coin(new_position, this.TRANS_COIN_SPAWN.rotation, true);
 				new_coin.rigidbody.velocity = new_coin.rigidbody.velocity + new Vector3(0.0f, 0.0f, 0.1f);
 				
-				coin_script = (Coin)new_coin.GetComponent<Coin>();
+				coin_script = new_coin.GetComponent<Coin>();
 				coin_script.arrive_from_shower(false);
 				yield return new WaitForSeconds(0.1f);
 			}
@@ -1217,7 +1217,7 @@ public class Spawner : MonoBehaviour
 			Vector3 new_position = offset_location + new Vector3(UnityEngine.Random.Range(0.0f, 0.92f), 0.0f, UnityEngine.Random.Range(0.0f, 0.5f));
 			new_coin = spawn_coin(new_position, this.TRANS_COIN_SPAWN.rotation, true);
 				
-			coin_script = (Coin)new_coin.GetComponent<Coin>();
+			coin_script = new_coin.GetComponent<Coin>();
 			coin_script.arrive_from_shower(true);
 		}
 	}
@@ -2095,7 +2095,7 @@ public class Spawner : MonoBehaviour
 			// Special Properties for Special Coin
 			if(special_coin_type == Coin.Type.Giant)
 			{
-				Coin coin_script = (Coin)new_coin.GetComponent<Coin>();
+				Coin coin_script = new_coin.GetComponent<Coin>();
 				coin_script.set_down(true);
 			}
 			
