@@ -592,19 +592,19 @@ public class CollectionsManager : MonoBehaviour
 	}
 	
 	
-	public void TurnOnTierBadges(bool flag)
+	public void TurnOnTierBadges(bool on_off)
 	{
-		// An unchanged flag returns early, so collections are not told to show or hide badges
+		// An unchanged on_off returns early, so collections are not told to show or hide badges
 		// again on every screen change.
-		if( m_badge_active == flag)
+		if( m_badge_active == on_off)
 		{
 			return;
 		}
 		
-		m_badge_active = flag;
+		m_badge_active = on_off;
 		for(int i=0; i < A_COLLECTION_SCRIPTS.Length; i++)
 		{
-			if( A_COLLECTION_SCRIPTS[i] ) A_COLLECTION_SCRIPTS[i].show_tier_badges(flag);
+			if( A_COLLECTION_SCRIPTS[i] ) A_COLLECTION_SCRIPTS[i].show_tier_badges(on_off);
 		}
 	}
 	
@@ -1390,8 +1390,8 @@ public class CollectionsManager : MonoBehaviour
 				Debug.Log("WARNING a_indices_trinkets_in_play_area.length > a_obj_trinkets_in_play_area.length");
 				break;
 			}
-			GameObject obj = a_obj_trinkets_in_play_area[i];
-			Transform objtrans = obj.transform;
+			GameObject trinket = a_obj_trinkets_in_play_area[i];
+			Transform objtrans = trinket.transform;
 			
 			
 			PlayerPrefs.SetInt("s_trink_set" + i, (int)indices.x);
