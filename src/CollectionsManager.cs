@@ -714,7 +714,7 @@ public class CollectionsManager : MonoBehaviour
 		// The object and its (collection, member) pair are appended together so the two lists stay
 		// aligned.
 		a_obj_trinkets_in_play_area.Add(item_spawned);
-		a_indices_trinkets_in_play_area.Add( new Vector2((float) collection_index, (float) item_index));
+		a_indices_trinkets_in_play_area.Add( new Vector2(collection_index, item_index));
 		
 		State.sound_script.play_character_sfx("new_prize_appears");
 		
@@ -1045,7 +1045,7 @@ public class CollectionsManager : MonoBehaviour
 		{
 			// The counter is split into collection and member. With COLLECTION_SIZE 4, counter 9
 			// gives collection 2, member 1, key "collectable21".
-			string collection_key	= 	"collectable"+((int)generic_counter/COLLECTION_SIZE)+""+(generic_counter - ((int)generic_counter/COLLECTION_SIZE)*COLLECTION_SIZE);
+			string collection_key	= 	"collectable"+(generic_counter/COLLECTION_SIZE)+""+(generic_counter - (generic_counter/COLLECTION_SIZE)*COLLECTION_SIZE);
 			
 			int num_collected		= 	PlayerPrefs.GetInt(collection_key, 0);
 			
@@ -1070,7 +1070,7 @@ public class CollectionsManager : MonoBehaviour
 		
 		for(int generic_counter = 0; generic_counter < total_count; ++generic_counter)
 		{
-			string collection_key	= 	"collectable"+((int)generic_counter/COLLECTION_SIZE)+""+(generic_counter - ((int)generic_counter/COLLECTION_SIZE)*COLLECTION_SIZE);
+			string collection_key	= 	"collectable"+(generic_counter/COLLECTION_SIZE)+""+(generic_counter - (generic_counter/COLLECTION_SIZE)*COLLECTION_SIZE);
 			
 			int num_collected		= 	PlayerPrefs.GetInt(collection_key, 0);
 			
@@ -1660,7 +1660,7 @@ public class CollectionsManager : MonoBehaviour
 			A_COLLECTION_SCRIPTS[7].BEST_VISIBILITY_POS_Y = 0.2278081f;
 			A_COLLECTION_SCRIPTS[6].BEST_VISIBILITY_POS_Y = 0.7468127f;
 
-			A_COLLECTION_SCRIPTS[10].BEST_VISIBILITY_POS_Y = 1.183852f;
+			A_COLLECTION_SCRIPTS[CARS_INDEX].BEST_VISIBILITY_POS_Y = 1.183852f;
 
 			A_COLLECTION_SCRIPTS[1].BEST_VISIBILITY_POS_Y = 1.652196f;
 			A_COLLECTION_SCRIPTS[2].BEST_VISIBILITY_POS_Y = 2.124537f;
@@ -1676,7 +1676,7 @@ public class CollectionsManager : MonoBehaviour
 			A_COLLECTION_SCRIPTS[7].BEST_VISIBILITY_POS_Y = 0.2221237f;
 			A_COLLECTION_SCRIPTS[6].BEST_VISIBILITY_POS_Y = 0.8184919f;
 			
-			A_COLLECTION_SCRIPTS[10].BEST_VISIBILITY_POS_Y = 1.299685f;
+			A_COLLECTION_SCRIPTS[CARS_INDEX].BEST_VISIBILITY_POS_Y = 1.299685f;
 			A_COLLECTION_SCRIPTS[1].BEST_VISIBILITY_POS_Y = 1.790367f;
 			A_COLLECTION_SCRIPTS[2].BEST_VISIBILITY_POS_Y = 2.322899f;
 			A_COLLECTION_SCRIPTS[3].BEST_VISIBILITY_POS_Y = 2.698313f;
