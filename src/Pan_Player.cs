@@ -679,9 +679,9 @@ public class Pan_Player : MonoBehaviour
 	
 	public void Determine_Bonus_Type()
 	{
-		// Despite the name, this is true when there is room for another trinket, meaning fewer
-		// than MAX_TRINKETS_IN_PLAY are on the board.
-		bool trinket_in_play = State.collections_manager_script.a_obj_trinkets_in_play_area.Count < MAX_TRINKETS_IN_PLAY;
+		// True when there is room for another trinket, meaning fewer than MAX_TRINKETS_IN_PLAY are
+		// on the board.
+		bool room_for_trinket = State.collections_manager_script.a_obj_trinkets_in_play_area.Count < MAX_TRINKETS_IN_PLAY;
 		
 		int non_silver_special_coins_in_play = 0;
 		int red_special_coins_in_play = 0;
@@ -727,7 +727,7 @@ public class Pan_Player : MonoBehaviour
 			}
 			++special_counter;
 		}
-		else if( trinket_in_play && special_counter == TRINKET_DROP_FREQUENCY - 1 )
+		else if( room_for_trinket && special_counter == TRINKET_DROP_FREQUENCY - 1 )
 		{
 			State.collections_manager_script.Spawn_Random_Trinket( false, true );
 			++special_counter;

@@ -782,11 +782,11 @@ public class State : MonoBehaviour
 			Debug.Log("item_name IsNullOrEmpty");
 			return;
 		}
-		int prev_coin_purchase_total = PlayerPrefs.GetInt("IAP::TotalCoins", 0);
+		int coin_purchase_total = PlayerPrefs.GetInt("IAP::TotalCoins", 0);
 		bool bought_coins = item_name.Contains("Coins");
 		// Subtracts one only when the item name contains "Coins", giving the previous coin
 		// purchase count if the counter was already increased for this purchase.
-		int new_coin_purchase_total = prev_coin_purchase_total - (bought_coins ? 1 : 0);
+		int prev_coin_purchase_total = coin_purchase_total - (bought_coins ? 1 : 0);
 		FlurryData.send_flurry_event(
 			"Monetize::PurchaseSuccessful_" + item_name,
 			"Coins",
@@ -806,7 +806,7 @@ public class State : MonoBehaviour
 			"TimesPurchasingCoins",
 			PlayerPrefs.GetInt("IAP::TotalCoins", 0).ToString(),
 			"xTimesPurchasingCoins",
-			new_coin_purchase_total.ToString(),
+			prev_coin_purchase_total.ToString(),
 			"TimesPurchasingDDs",
 			PlayerPrefs.GetInt("IAP::TotalDozerDollars", 0).ToString()
 			);
