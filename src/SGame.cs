@@ -565,7 +565,7 @@ public class sGame : MonoBehaviour
 
 		GameObject coin_prefab_to_drop = get_next_coin_to_drop();
 		// The coin takes the plow's rotation plus a random spin of 0 to 359 degrees around z.
-		GameObject coin = (GameObject)GameObject.Instantiate(coin_prefab_to_drop, hit_position + COIN_DROP_OFFSET, OBJ_PLOW.transform.rotation * Quaternion.AngleAxis((float)UnityEngine.Random.Range(0, 360), Vector3.forward));
+		GameObject coin = (GameObject)GameObject.Instantiate(coin_prefab_to_drop, hit_position + COIN_DROP_OFFSET, OBJ_PLOW.transform.rotation * Quaternion.AngleAxis(UnityEngine.Random.Range(0, 360), Vector3.forward));
 		if (coin_prefab_to_drop == m_prefab_gift_coin) {
 			Spawner.adjust_special_coin_properties(coin);
 
