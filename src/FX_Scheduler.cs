@@ -53,7 +53,7 @@ public class FX_Scheduler : MonoBehaviour
 			// Waits {0, 2} with repeat 5 spawn at 0, 2, 7, 12 seconds and so on. Each tick is
 			// skipped while the previous instance still exists, so the effect has to destroy
 			// itself.
-			if ((bool)fx_object)
+			if (fx_object)
 			{
 				Debug.Log("The FX Object still exsists, this script only works with AutoDestruct turned on");
 			}
@@ -66,7 +66,7 @@ public class FX_Scheduler : MonoBehaviour
 		while (true)
 		{
 			yield return new WaitForSeconds(m_fx_repeat_time);
-			if ((bool)fx_object)
+			if (fx_object)
 			{
 				Debug.Log("The FX Object still exsists, this script only works with AutoDestruct turned on");
 			}
@@ -79,13 +79,13 @@ public class FX_Scheduler : MonoBehaviour
 
 	private GameObject create_fx()
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(m_fx_gameobject);
-		if ((bool)gameObject)
+		GameObject fx_object = (GameObject)UnityEngine.Object.Instantiate(m_fx_gameobject);
+		if (fx_object)
 		{
 			// The effect is placed as a child at this object's local origin.
-			gameObject.transform.parent = base.gameObject.transform;
-			gameObject.transform.localPosition = Vector3.zero;
+			fx_object.transform.parent = gameObject.transform;
+			fx_object.transform.localPosition = Vector3.zero;
 		}
-		return gameObject;
+		return fx_object;
 	}
 }
