@@ -33,11 +33,11 @@ public class LevelBonusManager : MonoBehaviour
 
         LevelBonus[] all_level_bonuses = LEVEL_BONUSES_A;
         // An unknown group logs an error but still uses list A.
-        if( group.Equals( "40plusEvery10thLevel" ) )
+        if( group.Equals( CaseStudyManager.LEVEL_BONUS_REGEN_LIMIT_B_PARAM_VALUE ) )
         {
             all_level_bonuses = LEVEL_BONUSES_B;
         }
-        else if( group.Equals( "45plusEvery5thLevel" ) )
+        else if( group.Equals( CaseStudyManager.LEVEL_BONUS_REGEN_LIMIT_A_PARAM_VALUE ) )
         {
             // default case.
         }
