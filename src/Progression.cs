@@ -44,9 +44,9 @@ public class Progression : MonoBehaviour
 	/// <summary>
 	/// Kept as float but only ever set from ints; only level is derived, never saved.
 	/// </summary>
-	private float s_current_xp = DEFAULT_UNLOADED_INT_VALUE;
+	private float m_current_xp = DEFAULT_UNLOADED_INT_VALUE;
 	private string CURRENT_XP_PLAYER_PREF_KEY = "current_xp";
-	private int s_current_level = DEFAULT_UNLOADED_INT_VALUE;
+	private int m_current_level = DEFAULT_UNLOADED_INT_VALUE;
 	
 	private float m_leveL_two_digit_multiplier = 0.9f;
 	private float m_leveL_three_digit_multiplier = 0.7f;
@@ -215,22 +215,22 @@ public class Progression : MonoBehaviour
 	public int get_current_xp()
 	{
 		// Reading the field while it still holds -1 triggers the load first.
-		check_progression_data_integrity_int((int)s_current_xp);
-		return (int)s_current_xp;
+		check_progression_data_integrity_int((int)m_current_xp);
+		return (int)m_current_xp;
 	}
 	public void set_current_xp(int xp)
 	{
-		s_current_xp = xp;
+		m_current_xp = xp;
 	}
 	public int get_current_level()
 	{
-		check_progression_data_integrity_int(s_current_level);
-		return s_current_level;
+		check_progression_data_integrity_int(m_current_level);
+		return m_current_level;
 	}
 	public void set_current_level(int level)
 	{
-		s_current_level = level;
-		FlurryData.register_ending_level(s_current_level);
+		m_current_level = level;
+		FlurryData.register_ending_level(m_current_level);
 	}
 	private void check_progression_data_integrity_int(int int_value)
 	{
@@ -291,13 +291,13 @@ public class Progression : MonoBehaviour
 		int current_level = get_current_level();
 		
 		set_current_xp(get_current_xp() + XP);
-		int checker = 0;
+		int levels_gained = 0;
 		float xp = get_current_xp();
 		// One gain can cross several thresholds; only the first level plays effects, the rest are
 		// applied silently.
 		while (xp >= level_req)
 		{
-			if (checker == 0) {
+			if (levels_gained == 0) {
 				// level_up runs its state changes before the coroutine's first yield, so level_req
 				// has already risen when the loop checks again; without that the loop would not
 				// end.
@@ -307,7 +307,7 @@ public class Progression : MonoBehaviour
 			}
 			// Saved inside the loop so progress is stored after each level gained.
 			save_xp();
-			checker += 1;
+			levels_gained += 1;
 		}
 		if (get_current_level() != current_level) {
 			State.log_flurry_event_new_level(get_current_level(), current_level);
