@@ -57,11 +57,11 @@ public class RotatingPrizes : MonoBehaviour
 			Debug.LogWarning("No Matching Platform");
 		}
 		
-		foreach(var key in m_rotating_prizes)
+		foreach(var prize in m_rotating_prizes)
 		{
 			// Captured once; every frame sets rotation to these angles plus the offset, so tilt
 			// never accumulates.
-			m_initial_rotations.Add(key.rotation.eulerAngles);
+			m_initial_rotations.Add(prize.rotation.eulerAngles);
 		}
 	}
 
