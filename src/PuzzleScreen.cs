@@ -322,8 +322,7 @@ public class PuzzleScreen : MonoBehaviour
     
     public float get_scrolling_max_y()
     {
-        bool should_show_internal_banner_ads_flag = AdSystem.should_show_internal_banner_ads();
-	    return m_scrolling_max_y[should_show_internal_banner_ads_flag ? 0 : 1];
+	    return m_scrolling_max_y[AdSystem.should_show_internal_banner_ads() ? 0 : 1];
     }
 
     public float get_overscroll_min()

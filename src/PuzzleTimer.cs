@@ -12,7 +12,7 @@ public class PuzzleTimer : TimerWithUpdateLoop
 		base.init();
 		// The board must be on the same GameObject. Without it the timer still runs but never
 		// respawns anything.
-		m_my_puzzle_board = GetComponent<PuzzleBoard>() as PuzzleBoard;
+		m_my_puzzle_board = GetComponent<PuzzleBoard>();
 		if (!m_my_puzzle_board)
 		{
 			Debug.LogError(this.gameObject.name + ": Timer has no PuzzleBoard to attach to");
