@@ -87,10 +87,10 @@ public class SubPuzzle : MonoBehaviour
 	{
 		if( m_opening_puzzle )
 		{
-			float frame_rate = Time.deltaTime;
+			float frame_time = Time.deltaTime;
 			// Each frame moves distance*deltaTime/duration, so the total travel spreads evenly
 			// over the duration.
-			float iterations_in_duration = (m_total_travel_duration / frame_rate);
+			float iterations_in_duration = (m_total_travel_duration / frame_time);
 			
 			float movement_to_add_x = m_starting_distance_to_center_x / iterations_in_duration;
 			float movement_to_add_y = m_starting_distance_to_center_y / iterations_in_duration;
