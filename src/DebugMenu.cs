@@ -43,8 +43,7 @@ public class DebugMenu : MonoBehaviour
 		dictionary.Add("[GIFTS]", gifts_menu);
 		dictionary.Add("[PLUGINS]", plugins_menu);
 		dictionary.Add("[SETTINGS]", device_settings);
-		Dictionary<string, Action> function_dictionary = dictionary;
-		set_menu(function_dictionary);
+		set_menu(dictionary);
 	}
 
 	/// <summary>
@@ -179,8 +178,7 @@ public class DebugMenu : MonoBehaviour
 		{
 			QualitySettings.SetQualityLevel(5, true);
 		});
-		Dictionary<string, Action> function_dictionary = dictionary;
-		open_menu(function_dictionary);
+		open_menu(dictionary);
 	}
 
 	/// <summary>
@@ -189,11 +187,11 @@ public class DebugMenu : MonoBehaviour
 	/// </summary>
 	private void toggle_fps_counter()
 	{
-		GameObject gameObject = GameObject.FindGameObjectWithTag("DebugSystem");
-		if (gameObject != null)
+		GameObject debug_system_object = GameObject.FindGameObjectWithTag("DebugSystem");
+		if (debug_system_object != null)
 		{
-			DebugSystem component = gameObject.GetComponent<DebugSystem>();
-			if ((bool)component)
+			DebugSystem component = debug_system_object.GetComponent<DebugSystem>();
+			if (component)
 			{
 				component.FPSCounterVisible = !component.FPSCounterVisible;
 			}
@@ -219,8 +217,7 @@ public class DebugMenu : MonoBehaviour
 		dictionary.Add("+100 Coin", add_100_coins);
 		dictionary.Add("+1000 Coin", add_1000_coins);
 		dictionary.Add("Force 1 Coin", force_1_coin);
-		Dictionary<string, Action> function_dictionary = dictionary;
-		open_menu(function_dictionary);
+		open_menu(dictionary);
 	}
 
 	private void effects_menu()
@@ -235,8 +232,7 @@ public class DebugMenu : MonoBehaviour
 		dictionary.Add("Earthquake", earthquake);
 		dictionary.Add("Coin Walls", coin_walls);
 		dictionary.Add("Gift Coin Effect", gift_coin_effect);
-		Dictionary<string, Action> function_dictionary = dictionary;
-		open_menu(function_dictionary);
+		open_menu(dictionary);
 	}
 
 	private void puzzle_menu()
@@ -245,8 +241,7 @@ public class DebugMenu : MonoBehaviour
 		dictionary.Add("Spawn Puzzle", spawn_puzzle);
 		dictionary.Add("Spawn Ride Piece", spawn_ride_piece);
 		dictionary.Add("Unlock Puzzle Screen", unlock_puzzle_screen);
-		Dictionary<string, Action> function_dictionary = dictionary;
-		open_menu(function_dictionary);
+		open_menu(dictionary);
 	}
 
 	private void gifts_menu()
@@ -256,8 +251,7 @@ public class DebugMenu : MonoBehaviour
 		dictionary.Add("+1 Gift Coin", add_gift_coin);
 		dictionary.Add("Force 1 Gift Coin", force_1_gift_coin);
 		dictionary.Add("+10 Gift Coins", add_10_gift_coins);
-		Dictionary<string, Action> function_dictionary = dictionary;
-		open_menu(function_dictionary);
+		open_menu(dictionary);
 	}
 
 	private void plugins_menu()
@@ -266,8 +260,7 @@ public class DebugMenu : MonoBehaviour
 		dictionary.Add("PlayHaven Interstitial", play_haven_interstitial);
 		dictionary.Add("Chartboost Interstitial", chartboost_interstitial);
 		dictionary.Add("Rate Us", rate_us);
-		Dictionary<string, Action> function_dictionary = dictionary;
-		open_menu(function_dictionary);
+		open_menu(dictionary);
 	}
 
 	private static void add_1_coin()
@@ -407,14 +400,12 @@ public class DebugMenu : MonoBehaviour
 
 	private static void unlimited_gifting()
 	{
-		GiftManager instance = GiftManager.get_instance();
-		instance.CHEAT_ENABLE_UNLIMITED_GIFTING();
+		GiftManager.get_instance().CHEAT_ENABLE_UNLIMITED_GIFTING();
 	}
 
 	private static void add_gift_coin()
 	{
-		GiftManager instance = GiftManager.get_instance();
-		instance.CHEAT_GIVE_GIFT_COIN();
+		GiftManager.get_instance().CHEAT_GIVE_GIFT_COIN();
 	}
 
 	private static void force_1_gift_coin()
