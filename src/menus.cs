@@ -253,7 +253,7 @@ public class Menus : MonoBehaviour
 
         // Whole coins only; partial minutes are dropped. Example: 95 minutes away at 2 minutes per
         // coin gives 47 coins.
-        int regen_coins = (int)((double)span.TotalMinutes / State.get_bonus_offline_minutes_per_coin());
+        int regen_coins = (int)(span.TotalMinutes / State.get_bonus_offline_minutes_per_coin());
 
         int regen_limit = State.state_script.get_regen_limit();
 
