@@ -129,7 +129,7 @@ public class PopupWindowPrizeTierUpgrade : PopupWindowYesNoQuestionBase
 		// e.g. with 5 sets, DOZER_DOLLAR_TIER 3 and MAX_TIER 4 they give 3 and 4. The clamp keeps
 		// the index at most the constant itself, so each texture array needs one more entry than
 		// that constant.
-		int dozer_dollar = Mathf.Clamp(number_sets_completed,
+		int dozer_dollar_tier = Mathf.Clamp(number_sets_completed,
 									   0,																																	 
 									   Collection.DOZER_DOLLAR_TIER);
 		
@@ -141,7 +141,7 @@ public class PopupWindowPrizeTierUpgrade : PopupWindowYesNoQuestionBase
 		// register on the texture
 		if (State.collections_manager_script &&
 			State.collections_manager_script.TEXTURE_LOCK_AND_TIERS 				!= null &&
-			State.collections_manager_script.TEXTURE_LOCK_AND_TIERS[dozer_dollar]	!= null && 
+			State.collections_manager_script.TEXTURE_LOCK_AND_TIERS[dozer_dollar_tier]	!= null && 
 			State.collections_manager_script.TEXTURE_LOCK_AND_TIERS_EXTRA 			!= null && 
 			State.collections_manager_script.TEXTURE_LOCK_AND_TIERS_EXTRA[max_tier] != null)
 		{
@@ -150,7 +150,7 @@ public class PopupWindowPrizeTierUpgrade : PopupWindowYesNoQuestionBase
 									State.collections_manager_script.TEXTURE_LOCK_AND_TIERS_EXTRA[max_tier]);
 		
 			UnityHelper.set_texture(m_before_upgrade,
-									State.collections_manager_script.TEXTURE_LOCK_AND_TIERS[dozer_dollar]);
+									State.collections_manager_script.TEXTURE_LOCK_AND_TIERS[dozer_dollar_tier]);
 			
 			UnityHelper.set_texture(m_after_upgrade, 
 									State.collections_manager_script.TEXTURE_LOCK_AND_TIERS_EXTRA[max_tier]);
