@@ -32,7 +32,7 @@ public class TutorialPopup : MonoBehaviour {
 	{
 		State.tutorial_popup_script = this; // Set this script to be globally accesable
 		
-		InputManager.on_game_object_touched_event += new System.Action<GameObject, Vector3, Vector2, TouchPhase>(on_touched_event);
+		InputManager.on_game_object_touched_event += on_touched_event;
 	}
 	
 	private void validity_checks()
