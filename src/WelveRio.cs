@@ -66,7 +66,7 @@ public class WelveRio : MonoBehaviour {
 	private static WelveRio s_instance = null;
 
 	public void Awake() {
-		if(!(bool)s_instance) {
+		if(!s_instance) {
 			s_instance = this;
 			SessionManager.on_application_resume_event += on_application_resume;
 		}
@@ -718,8 +718,8 @@ public class WelveRio : MonoBehaviour {
 					string score = get_value_from_hashtable("score", score_results[n][m] as Hashtable);
 					List<Hashtable> users = get_hashtables_from_hashtable("user", score_results[n][m] as Hashtable);
 					for(int i = 0; i < users.Count; ++i) {
-						string id = get_value_from_hashtable("id", users[i] as Hashtable);
-						string name = get_value_from_hashtable("name", users[i] as Hashtable);
+						string id = get_value_from_hashtable("id", users[i]);
+						string name = get_value_from_hashtable("name", users[i]);
 
 						if(id == m_user.id) {
 							m_user.score = score;
