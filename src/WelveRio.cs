@@ -323,12 +323,12 @@ public class WelveRio : MonoBehaviour {
 		achievement_form.AddField("user", m_user.id);
 		achievement_form.AddField("url", url);
 		
-		WWW www_score = new WWW("http://social.dalratec.net/achievements", achievement_form);
-		while(!www_score.isDone) {
+		WWW www_achievement = new WWW("http://social.dalratec.net/achievements", achievement_form);
+		while(!www_achievement.isDone) {
 			yield return new WaitForEndOfFrame();
 		}
-		if(!string.IsNullOrEmpty(www_score.error)) {
-			Debug.Log(www_score.error);
+		if(!string.IsNullOrEmpty(www_achievement.error)) {
+			Debug.Log(www_achievement.error);
 		}
 
 		get_scores();
@@ -362,12 +362,12 @@ public class WelveRio : MonoBehaviour {
 		open_graph_form.AddField("action", action);
 		open_graph_form.AddField("properties", properties_json);
 		
-		WWW www_score = new WWW("http://social.dalratec.net/opengraph", open_graph_form);
-		while(!www_score.isDone) {
+		WWW www_open_graph = new WWW("http://social.dalratec.net/opengraph", open_graph_form);
+		while(!www_open_graph.isDone) {
 			yield return new WaitForEndOfFrame();
 		}
-		if(!string.IsNullOrEmpty(www_score.error)) {
-			Debug.Log(www_score.error);
+		if(!string.IsNullOrEmpty(www_open_graph.error)) {
+			Debug.Log(www_open_graph.error);
 		}
 
 		get_scores();
