@@ -74,9 +74,9 @@ public class TimerBase : MonoBehaviour
 	/// <summary>
 	/// The parameter is stored as "active": true runs the countdown.
 	/// </summary>
-	public void set_timer_active(bool paused)
+	public void set_timer_active(bool active)
 	{
-		m_timer_active = paused;
+		m_timer_active = active;
 	}
 	
 	public void reset_timer()
