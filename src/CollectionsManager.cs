@@ -594,7 +594,7 @@ public class CollectionsManager : MonoBehaviour
 	
 	public void TurnOnTierBadges(bool on_off)
 	{
-		// An unchanged on_off returns early, so collections are not told to show or hide badges
+		// An unchanged value returns early, so collections are not told to show or hide badges
 		// again on every screen change.
 		if( m_badge_active == on_off)
 		{

@@ -304,11 +304,11 @@ public class State : MonoBehaviour
 			case_study_manager_script.get_offline_regen_ab_case_selected();
 		// An unknown selection logs an error and falls back to the 9-minute table.
 		float[] selected = BONUS_OFFLINE_REGEN_RATE_AB_TEST_9;
-		if (parameter_selection.Equals("OneCoinPer6minutes"))
+		if (parameter_selection.Equals(CaseStudyManager.OFFLINE_REGEN_B_PARAM_VALUE))
 		{
 			selected = BONUS_OFFLINE_REGEN_RATE_AB_TEST_6;
 		}
-		else if (!parameter_selection.Equals("OneCoinPer9minutes"))
+		else if (!parameter_selection.Equals(CaseStudyManager.OFFLINE_REGEN_A_PARAM_VALUE))
 		{
 			Debug.LogError("Offline Regen AB Test, Invalid Parameter: " + parameter_selection);
 		}
@@ -331,11 +331,11 @@ public class State : MonoBehaviour
 			case_study_manager_script.get_regen_limit_ab_case_selected();
 		// An unknown selection logs an error and falls back to the 45 table.
 		int[] selected = BONUS_COIN_REGEN_LIMIT_AB_TEST_45;
-		if (parameter_selection.Equals("40plusEvery10thLevel"))
+		if (parameter_selection.Equals(CaseStudyManager.LEVEL_BONUS_REGEN_LIMIT_B_PARAM_VALUE))
 		{
 			selected = BONUS_COIN_REGEN_LIMIT_AB_TEST_40;
 		}
-		else if (!parameter_selection.Equals("45plusEvery5thLevel"))
+		else if (!parameter_selection.Equals(CaseStudyManager.LEVEL_BONUS_REGEN_LIMIT_A_PARAM_VALUE))
 		{
 			Debug.LogError("Regen Limit AB Test, Invalid Parameter: " + parameter_selection);
 		}
