@@ -523,9 +523,9 @@ public class PuzzleBoard : MonoBehaviour
 		}
 		
 		// Any one condition, such as having paid, unlocks the board and skips the prerequisites.
-		foreach (UnlockCondition dozer_dollar in m_unlock_conditions)
+		foreach (UnlockCondition unlock_condition in m_unlock_conditions)
 		{
-			if (dozer_dollar.are_conditions_satisfied())
+			if (unlock_condition.are_conditions_satisfied())
 			{
 				return true;
 			}
@@ -825,9 +825,9 @@ public class PuzzleBoard : MonoBehaviour
 		{
 			// Every PuzzleUnlockCallback on each listed object is called, not just the listed
 			// component.
-			foreach (PuzzleUnlockCallback button in m_unlock_callbacks)
+			foreach (PuzzleUnlockCallback listed_callback in m_unlock_callbacks)
 			{
-				PuzzleUnlockCallback[] callbacks = button.GetComponents<PuzzleUnlockCallback>();
+				PuzzleUnlockCallback[] callbacks = listed_callback.GetComponents<PuzzleUnlockCallback>();
 				foreach (PuzzleUnlockCallback callback in callbacks)
 				{
 					if (callback != null)
