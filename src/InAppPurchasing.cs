@@ -151,11 +151,11 @@ public class InAppPurchasing : MonoBehaviour
 		{
 			string todays_iap_sale_ab_test_case = State.case_study_manager_script.get_new_player_sale_case_selected();
 			DateTime start_date_after_3_days = DateTime.Now.AddDays(NEW_PLAYER_SALE_START_DELAY_CASE_A_IN_DAYS);
-			if (todays_iap_sale_ab_test_case.Equals("after_3_days"))
+			if (todays_iap_sale_ab_test_case.Equals(CaseStudyManager.NEW_PLAYER_SALE_A))
 			{
 				schedule_new_sale(start_date_after_3_days);
 			}
-			else if (todays_iap_sale_ab_test_case.Equals("on_first_day"))
+			else if (todays_iap_sale_ab_test_case.Equals(CaseStudyManager.NEW_PLAYER_SALE_B))
 			{
 				activate_sale_now();
 			}

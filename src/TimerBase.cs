@@ -72,7 +72,7 @@ public class TimerBase : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// The parameter is stored as "active": true runs the countdown.
+	/// True runs the countdown.
 	/// </summary>
 	public void set_timer_active(bool active)
 	{
