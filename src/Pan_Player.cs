@@ -1089,13 +1089,13 @@ public class Pan_Player : MonoBehaviour
             EMMITER_PRIZE_MESSAGE.emit = false;
         }
         
-        float t2 = 0;
+        float scale_change = 0;
         if (m_prize_message_expanding)
         {
-            t2 = Time.deltaTime * PRIZE_MSG_EXPAND_SPEED;
+            scale_change = Time.deltaTime * PRIZE_MSG_EXPAND_SPEED;
             // The scale grows by a fraction of itself each frame, which is exponential. It stops
             // after the frame where x reaches 0.9, so it can overshoot a little.
-            Vector3 size = TRANS_PRIZE_MESSAGE.localScale + (TRANS_PRIZE_MESSAGE.localScale * t2);
+            Vector3 size = TRANS_PRIZE_MESSAGE.localScale + (TRANS_PRIZE_MESSAGE.localScale * scale_change);
             if ((size.x) >= MAX_PRIZE_SCALE_X)
             {
                 m_prize_message_expanding = false;
@@ -1106,8 +1106,8 @@ public class Pan_Player : MonoBehaviour
         {
             // Shrinking runs three times faster. It only stops when floating to the button ends,
             // which also hides the message at y -30.
-            t2 = Time.deltaTime * PRIZE_MSG_EXPAND_SPEED * 3;
-            TRANS_PRIZE_MESSAGE.localScale = TRANS_PRIZE_MESSAGE.localScale - (TRANS_PRIZE_MESSAGE.localScale * t2);
+            scale_change = Time.deltaTime * PRIZE_MSG_EXPAND_SPEED * 3;
+            TRANS_PRIZE_MESSAGE.localScale = TRANS_PRIZE_MESSAGE.localScale - (TRANS_PRIZE_MESSAGE.localScale * scale_change);
         }
 	}
 	
