@@ -155,11 +155,11 @@ public class AdSystem : MonoBehaviour {
 			PlayHavenManager.instance.OnPurchasePresented += handle_playhaven_purchases;
 			Menus.on_screen_change_event += on_screen_change_event_playhaven;
 		}
-		WelveRio.add_login_succeeded_event(fb_close_dialog_event_2);
+		WelveRio.add_login_succeeded_event(fb_close_dialog_event);
 		WelveRio.add_login_failed_event(fb_close_dialog_event);
-		FacebookManager.dialogCompletedEvent += fb_close_dialog_event_2;
+		FacebookManager.dialogCompletedEvent += fb_close_dialog_event;
 		FacebookManager.dialogFailedEvent += fb_close_dialog_event;
-		FacebookManager.dialogDidNotCompleteEvent += fb_close_dialog_event_2;
+		FacebookManager.dialogDidNotCompleteEvent += fb_close_dialog_event;
 		FacebookManager.dialogCompletedWithUrlEvent += fb_close_dialog_event;
 
 		NetworkStateManager.add_connected_event(connection_changed_event);
@@ -170,7 +170,7 @@ public class AdSystem : MonoBehaviour {
 	}
 	
 	//@EVENT delegate fires on android (and iOS?) when the Facebook dialog closes after publishing.
-	private	void	fb_close_dialog_event_2() {
+	private	void	fb_close_dialog_event() {
 		State.menus_script.enable_idle_interstitial(true);
 	}
 
